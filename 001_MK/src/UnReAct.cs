@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UnReAct
+{
+    public Jib fromStatus;
+    public Jib toStatus;
+}
