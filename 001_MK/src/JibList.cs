@@ -418,6 +418,7 @@ public class JibList : MonoBehaviour
     {
         for (int i = 0; i < JibMats.Length; i++)
         {
+            if (mat != null && JibMats[i].name == mat.name) return i;
         }
         return -1;
     }

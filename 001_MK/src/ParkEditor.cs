@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ZDatabase;
 using UnityEngine.EventSystems;
 using System.Linq;
 
@@ -80,7 +79,7 @@ public class ParkEditor : MonoBehaviour {
 
 	public void Init() {
 		jibList = GetComponent<JibList>();
-		if (DB.instance.gameMode == DB.GameMode.MY_EDIT) {
+		if (DB.instance.gameMode == DB.GameMode.MYPARK) {
 			if (System.IO.File.Exists(DB.instance.GetParkJsonPath())) {
 				string json = System.IO.File.ReadAllText(DB.instance.GetParkJsonPath());
 				DB.instance.dbJib.JsonParkMy = json;
@@ -133,8 +132,8 @@ public class ParkEditor : MonoBehaviour {
 				pendingWarp = null;
 			}
 			else {
-				//デバッグ時は最大数超えに対策、出たら再Json
-				if(DB.instance.gameMode == DB.GameMode.MY_EDIT) {
+				//自分のパークは最大数超えに対策、出たら再Json
+				if(DB.instance.gameMode == DB.GameMode.MYPARK) {
 					if(DB.instance.dbJib.GetStockInfo(jj.a).Remain <= 0
 						|| jibList.GetJibsCount() >= NumJibMax) {
 						Debug.Log("----------rejson: " + jj.a + " remain:" + DB.instance.dbJib.GetStockInfo(jj.a).Remain);
@@ -269,8 +268,8 @@ public class ParkEditor : MonoBehaviour {
 		copy.SetActive(true);
 		SelectTransform = copy.transform;
 		SelectIdp = idp;
-		//デバッグ時は
-		if (DB.instance.gameMode == DB.GameMode.MY_EDIT) {
+		//自分のパークは
+		if (DB.instance.gameMode == DB.GameMode.MYPARK) {
 			DB.instance.dbJib.DecrementUnlockJib(idp);
 		}
 

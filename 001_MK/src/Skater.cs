@@ -95,7 +95,7 @@ public class Skater : MonoBehaviour {
 			skai.Init();
 
 			if(DB.instance.gameMode != DB.GameMode.BATTLE) {
-				if(DB.instance.gameMode == DB.GameMode.STREET) {
+				if(DB.instance.gameMode == DB.GameMode.MYPARK) {
 					skai.SetAvatarRandom();
 					queueBotAir = DB.instance.dbTrick.queueTrickA;
 
@@ -781,6 +781,7 @@ public class Skater : MonoBehaviour {
 							if(consumptionStaminaOnePark == 10) {
 								var apt = DB.instance.AddEx(score.Points, score.SumExScore);
 								if(apt > 0) {
+									skeui.PutAddEx(apt, score.Points, (int)score.SumExScore);
 								}
 								consumptionStaminaOnePark = 0;
 							}

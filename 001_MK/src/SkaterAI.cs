@@ -628,7 +628,7 @@ public class SkaterAI : MonoBehaviour {
             cntStopping = 0;
         }
 
-        if (skater.grind.grindType != GrindType.None)//グラインド中
+        if (skater.grind.grindType != SkaterGrind.GrindType.NONE)//グラインド中
         {
             skater.VecPush = Vector2.zero;
             if (skater.TimeOllieBtn <= 0.6f)

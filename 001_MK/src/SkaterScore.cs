@@ -109,7 +109,7 @@ public class SkaterScore : MonoBehaviour
 	/// Vertical spins count 1.5x, and 3x once the running total is already over 540. Flat spins
 	/// count 1x, and 2x once it is over 720. The check uses the total before this spin is added.
 	/// </summary>
-	public void SetSpin(float s, bool vert)
+	public void SetSpin(float s, bool vert = false)
 	{
 		if (skater.IsAi && !OnBattle)
 			return;

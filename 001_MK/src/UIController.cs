@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using ZDatabase;
 
 public class UIController : MonoBehaviour
 {
@@ -516,6 +515,7 @@ public class UIController : MonoBehaviour
         dialog.ActYes = () =>
         {
             DB.instance.CurrentChargedX -= gachaX;
+            DB.instance.dbTrick.GetGachaResult(len);
             dialog.RemoveDialog();
             OpenEditTrick(false);
             OpenSkate();

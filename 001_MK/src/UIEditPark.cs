@@ -230,6 +230,7 @@ public class UIEditPark : MonoBehaviour {
 		}
 	}
 	void toCapture () {
+		capturePark ();
 	}
 	void capturePark () {
 		// キャプチャー

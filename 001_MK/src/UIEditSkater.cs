@@ -113,9 +113,9 @@ public class UIEditSkater : MonoBehaviour {
 		personsSelector [1] = (int)texs ["ColorPerson"];
 		headsSelector [sex, 0] = (int)texs ["TexHeads"];
 		if (headsSelector [sex, 0] > 5) {
-			headsSelector [sex, 1] = (int)texs ["ColorHair"];
-		} else {
 			headsSelector [sex, 1] = (int)texs ["ColorBousi"];
+		} else {
+			headsSelector [sex, 1] = (int)texs ["ColorHair"];
 		}
 		headsSelector [sex, 2] = (int)texs ["TypeCap"];
 		topsSelector [sex, 0] = (int)texs ["TexTops"];

@@ -58,6 +58,7 @@ public class UIEx : MonoBehaviour {
         }
 
         DB.instance.CurrentEx -= 150;
+        DB.instance.FluctStamina(100);
     }
 
 

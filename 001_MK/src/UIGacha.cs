@@ -81,7 +81,7 @@ public class UIGacha : MonoBehaviour
                     showCard(false);
 
 
-                    trickInfo = DB.instance.dbTrick.GetTrickInfo(UnityEngine.Random.Range(0, 148));
+                    trickInfo = DB.instance.dbTrick.GetTrickInfo(DB.instance.dbTrick.GachaResults[tapCount]);
                     Debug.Log(trickInfo.Name);
                     setCardInfo(trickInfo);
                 }

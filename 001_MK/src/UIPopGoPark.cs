@@ -95,7 +95,7 @@ public class UIPopGoPark : MonoBehaviour
                     uiController.dialog.PutDialogYesNo("这里是我的公园.\n你想要返回我的公园嘛？");
                 }
             }
-            else if (DB.instance.gameMode == DB.GameMode.HOME)
+            else if (DB.instance.gameMode == DB.GameMode.MYPARK)
             {
                 if (DB.instance.Lang == "ja")
                 {

@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the built host (Player.dll, copied next to the test assembly) with typed commands; returns its standard output.
+static class HostRun
+{
+	public static string Run(string scene, string commands, string dataDir = null)
+	{
+		string dll = Path.Combine(Path.GetDirectoryName(typeof(HostRun).Assembly.Location), "Player.dll");
+		var psi = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") {
+			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+			UseShellExecute = false,
+		};
+		foreach (var a in new[] { dll, "--data", dataDir ?? NewDataDir(), scene })
+			psi.ArgumentList.Add(a);
+		using (var p = Process.Start(psi)) {
+			var err = p.StandardError.ReadToEndAsync();
+			var outp = p.StandardOutput.ReadToEndAsync();
+			p.StandardInput.Write(commands.TrimEnd('\n') + "\nquit\n");
+			p.StandardInput.Close();
+			if (!p.WaitForExit(300000)) { p.Kill(); throw new TimeoutException("host: " + scene); }
+			if (p.ExitCode != 0) throw new Exception("host exited " + p.ExitCode + ":\n" + outp.Result + err.Result);
+			return outp.Result;
+		}
+	}
+
+	public static string NewDataDir()
+	{
+		string d = Path.Combine(Path.GetTempPath(), "skate-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(d);
+		return d;
+	}
+}
