@@ -46,7 +46,7 @@ public class TitleAndZdbJobs
 		Assert.Matches(@"gui: Adding 100000 Records Time: \d+ ms", o);
 		Assert.Matches(@"gui: Reading First Record: \d+ms", o);
 		Assert.Matches(@"gui: Reading Middle Record: \d+ms", o);
-		Assert.Matches(@"gui: Reading Final Record '100001':  \d+ms", o);
+		Assert.Matches(@"gui: Reading Final Record '100000':  \d+ms", o);
 	}
 }
 

@@ -61,6 +61,7 @@ public class MaxRecordTest : MonoBehaviour
 			// progress between them.
 			yield return new WaitForEndOfFrame();
 		}
+		RecordCounter = MaxRecords;	// the last pass counted one past the final record
 
 		watch.Stop();
 

@@ -13,6 +13,7 @@ public class ProgressManager : MonoBehaviour {
 
 	void Start() {
 		DB.instance.Skaters.Clear();	//skaters of the last scene are gone
+		DB.instance.dbJib.ResetDeployNum();	//stock counts outlive the last scene
 		parkEditor.Init();
 		skater = spawn(false);
 		skater.SetData(cameraController, uiController, uiSkate);

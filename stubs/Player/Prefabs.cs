@@ -157,7 +157,8 @@ static class Prefabs
 	}
 
 	// The skater: a 60 kg body on a sphere at its feet, balance spheres, the penetrate guard, nose and tail, name and rank
-	// text meshes, gacha effects and grind sparks. Its colliders are on Ignore Raycast, so its own rays pass them.
+	// text meshes, gacha effects and grind sparks. Its colliders are on Ignore Raycast, so its own rays pass them. Only
+	// what the prefab's inspector holds is set; the rest the skater finds itself at run time.
 	static GameObject Skater()
 	{
 		var root = Kit.Obj("skater", null);
@@ -168,16 +169,17 @@ static class Prefabs
 		var grind = root.AddComponent<SkaterGrind>();
 		root.AddComponent<SkaterScore>();
 		root.AddComponent<SkaterRun>();
-		Rig(root, false);
+		Rig(root, false).skater = sk;
 		root.AddComponent<SkaterAI>();
 		Ball(Kit.Obj("CenterOfBalance", root.transform, new Vector3(0, 0.9f, 0)), 0f, 0.25f, true);
-		Ball(Kit.Obj("UnderOfBalance", root.transform, new Vector3(0, 0.25f, 0)), 0f, 0.35f, true).gameObject.AddComponent<UnderCol>();
+		var under = Ball(Kit.Obj("UnderOfBalance", root.transform, new Vector3(0, 0.25f, 0)), 0f, 0.35f, true).gameObject.AddComponent<UnderCol>();
+		Kit.Set(under, "skater", sk);
 		var guard = Kit.Obj("penetrateGuard", root.transform, new Vector3(0, 1.1f, 0));
 		var cap = guard.AddComponent<CapsuleCollider>();
 		cap.radius = 0.25f;
 		cap.height = 0.9f;
 		cap.isTrigger = true;
-		guard.AddComponent<PenetrateGuard>();
+		Kit.Set(guard.AddComponent<PenetrateGuard>(), "skater", sk);
 		foreach (var (n, z) in new[] { ("colNose", 0.45f), ("colTail", -0.45f) }) {
 			var c = Kit.Obj(n, root.transform, new Vector3(0, 0.15f, z));
 			Kit.Box(c, Vector3.zero, Vector3.one * 0.25f, true);
@@ -195,7 +197,6 @@ static class Prefabs
 		}
 		Kit.Set(grind, "sparks", sparks);
 		foreach (var c in root.GetComponentsInChildren<Collider>(true)) c.gameObject.layer = 2;
-		Binder.BindTree(root);
 		return root;
 	}
 
