@@ -26,7 +26,7 @@ static class Binder
 	// Each unassigned serialized reference (public or [SerializeField], a Component or GameObject type) gets,
 	// in this order: a descendant named after the field (nearest first, case ignored), a component of that
 	// type on the same object, the one instance within the scope, else a new placeholder child named after
-	// the field. Arrays are left alone; a Skater is never made up (the scene's skaters come at run time).
+	// the field. Arrays are left alone; a Skater or a bare Transform is never made up (those are run-time state).
 	static void Bind(List<GameObject> scope, bool make)
 	{
 		var all = new List<MonoBehaviour>();
@@ -71,7 +71,7 @@ static class Binder
 		if (!IsEmpty(own) && t != typeof(GameObject) && t != typeof(Transform)) return own;
 		var found = scope.Select(g => Of(g, t)).Where(v => !IsEmpty(v)).ToList();
 		if (found.Count == 1 && t != typeof(GameObject) && t != typeof(Transform)) return found[0];
-		if (!make || typeof(Skater).IsAssignableFrom(t)) return null;
+		if (!make || t == typeof(Transform) || typeof(Skater).IsAssignableFrom(t)) return null;
 		var child = t == typeof(RectTransform) || c.transform is RectTransform
 			? new GameObject(f.Name, typeof(RectTransform)) : new GameObject(f.Name);
 		child.transform.SetParent(c.transform, false);

@@ -89,6 +89,10 @@ static class Prefabs
 			if (ev != null) c.AddEvent(new AnimationEvent { functionName = ev, time = at });
 			list.Add(c);
 		};
+		// The push loops while the stick is held: clips do not loop here, so one long clip kicks every 0.8 s.
+		var push = new AnimationClip { name = "Push", length = 8f };
+		for (int i = 0; i < 10; i++) push.AddEvent(new AnimationEvent { functionName = "PushKick", time = 0.32f + i * 0.8f });
+		list.Add(push);
 		foreach (string n in new[] { "IdleHigh", "IdleMiddle", "IdleLow", "TurnRight", "TurnLowRight", "TurnLeft", "TurnLowLeft",
 			"Air", "RunWait", "RunJump", "Coffin", "Ollie", "Grind", "Pose", "PoseTired" })
 			add(n, 1f, null, 0f);
@@ -96,7 +100,6 @@ static class Prefabs
 			add(n, 0.5f, null, 0f);
 		add("Running", 0.7f, null, 0f);
 		add("Running2", 0.7f, null, 0f);
-		add("Push", 0.8f, "PushKick", 0.32f);
 		add("Rand", 0.6f, "RandingEnd", 0.58f);
 		add("RandShort", 0.3f, "RandingEnd", 0.28f);
 		add("RunRand", 0.5f, "RunRandingEnd", 0.48f);
@@ -266,10 +269,13 @@ static class Prefabs
 			Block(go, 4f, 1f, 8f, 1, 3);
 			Rail(go, "col", new Vector3(0, 1.3f, 0), 0, 8f, Grind.RAIL, true);
 		}
-		else if (id == 5 || id == 17 || id == 19 || (id >= 30 && id <= 34) || id == 56 || id == 57 || id == 6 || id == 7 || id == 11 || id == 18)
-			Ramp(go, 4f, 1f, 8f / 3f, false, touch);		// banks, hips, corners
-		else if ((id >= 8 && id <= 10) || (id >= 12 && id <= 14) || id == 42 || id == 43)
-			Ramp(go, 4f, id >= 42 ? 2f : 1f, id >= 12 ? 1.5f : 2f, true, touch);	// quarters with a coping
+		else if ((id >= 5 && id <= 19 && id != 15 && id != 16) || (id >= 30 && id <= 34) || id == 42 || id == 43 || id == 56 || id == 57) {
+			// banks and quarters: the generator puts their top edge this far (local z) from their origin, at the box's side
+			float top = id == 8 || id == 9 ? 2.5f : id == 10 ? 1.5f : id == 17 || id == 32 ? 4f : 2f;
+			float run = id == 8 || id == 17 ? 4f : id == 32 ? 5.4f : id >= 12 && id <= 14 ? 1.5f : 8f / 3f;
+			bool pipe = (id >= 8 && id <= 14 && id != 11) || id == 42 || id == 43;
+			Ramp(go, 4f, id >= 42 ? 2f : 1f, run, top, pipe, touch);
+		}
 		else if (id >= 60 && id <= 62) {	// glowing cubes
 			Block(go, 1f, 1f, 1f, 30, 30);
 			go.layer = LayerMask.NameToLayer("Glow");
@@ -294,21 +300,21 @@ static class Prefabs
 		Kit.Box(go, new Vector3(0, h / 2, 0), new Vector3(w, h, d));
 	}
 
-	// A ramp rising toward +z: from height 0 at z = 2 - run to height h at z = 2; quarters have a pipe coping on top.
-	static void Ramp(GameObject go, float w, float h, float run, bool pipe, bool touch)
+	// A ramp rising toward +z: from height 0 at z = top - run to height h at z = top; quarters have a pipe coping on top.
+	static void Ramp(GameObject go, float w, float h, float run, float top, bool pipe, bool touch)
 	{
 		Ren<MeshRenderer>(go, JibMats[2], JibMats[4]);
 		float len = Mathf.Sqrt(h * h + run * run), a = Mathf.Atan2(h, run), t = 0.5f;
 		var n = new Vector3(0, Mathf.Cos(a), -Mathf.Sin(a));
-		var slope = Kit.Obj("slope_a", go.transform, new Vector3(0, h / 2, 2 - run / 2) - n * (t / 2));
+		var slope = Kit.Obj("slope_a", go.transform, new Vector3(0, h / 2, top - run / 2) - n * (t / 2));
 		slope.tag = "JibChild";
 		slope.transform.localRotation = Quaternion.Euler(-a * Mathf.Rad2Deg, 0, 0);
 		Kit.Box(slope, Vector3.zero, new Vector3(w, t, len));
 		var back = Kit.Obj("slope_b", go.transform);		// the upright back under the top
 		back.tag = "JibChild";
-		Kit.Box(back, new Vector3(0, h / 2, 2.1f), new Vector3(w, h, 0.2f));
-		if (pipe) Rail(go, "col", new Vector3(0, h, 2f), 90, w, Grind.PIPE, false);
-		if (touch) Touch(go, new Vector3(w, h, run), new Vector3(0, h / 2, 2 - run / 2));
+		Kit.Box(back, new Vector3(0, h / 2, top + 0.1f), new Vector3(w, h, 0.2f));
+		if (pipe) Rail(go, "col", new Vector3(0, h, top), 90, w, Grind.PIPE, false);
+		if (touch) Touch(go, new Vector3(w, h, run), new Vector3(0, h / 2, top - run / 2));
 	}
 
 	// A rail: a trigger along its forward axis (length in localScale.z, as the bots read it) with RailCol, and a solid

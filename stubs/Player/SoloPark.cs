@@ -12,8 +12,8 @@ static class SoloPark
 		attach.AddComponent<ProgressManager>();
 		attach.AddComponent<GameSound>();
 
-		var cam = Camera();
-		var editor = ParkEditor();
+		var cam = MainCamera();
+		Editor();
 		for (int i = 0; i < 3; i++) {		// steps for run mode, shown while running
 			var plate = Obj("RunPlate" + i, null, new Vector3(26 + i * 3, 0.4f + i * 0.8f, 26 + i * 3));
 			plate.tag = "RunPlate";
@@ -67,7 +67,7 @@ static class SoloPark
 		Binder.BindScene();
 	}
 
-	static GameObject Camera()
+	static GameObject MainCamera()
 	{
 		var cam = Obj("Main Camera", null, new Vector3(0, 3, -10));
 		cam.tag = "MainCamera";
@@ -80,7 +80,7 @@ static class SoloPark
 
 	// The park editor: ParkEditor, JibList, ParkGenerator; the floor (ground, tagged Ground, with the collider) and the
 	// backfield; the cursors with their colMove/colRot/colScale colliders, the drag cylinders, the warp line, the texts.
-	static GameObject ParkEditor()
+	static void Editor()
 	{
 		var go = Obj("ParkEditor", null);
 		go.AddComponent<ParkEditor>();
@@ -119,7 +119,6 @@ static class SoloPark
 		Obj("warpLine", go.transform).AddComponent<LineRenderer>().gameObject.SetActive(false);
 		foreach (string t in new[] { "txAngle", "txAngleHoriz", "txScale", "txScaleAll" })
 			Obj(t, go.transform).AddComponent<TextMesh>().gameObject.SetActive(false);
-		return go;
 	}
 
 	// The skating UI (UISkate): menu, return, run, coffin, back from run/coffin, the ollie pad, score and trick names.
@@ -348,13 +347,13 @@ static class SoloPark
 		var ue = e.AddComponent<UIEditPark>();
 		Ui("goOutline", e, 0, 0, false);
 		var right = Ui("RightBoard", e, 750, 0, false);
-		var none = Ui("onNoSelectBoard", right);
-		Button("btnAdd", none, "ADD", null, 0, 200);
-		Button("btnReserve", none, "SAVE", null, 0, 100);
-		Button("btnEnd", none, "END", null, 0, 0);
+		Button("btnAdd", right, "ADD", null, 0, 400);
+		Button("btnReserve", right, "SAVE", null, 0, 300);
+		Button("btnEnd", right, "END", null, 0, 200);
+		Text("txHint", Ui("onNoSelectBoard", right), "TAP A PIECE TO SELECT IT", 0, 0);
 		var one = Ui("onSelectBoard", right, 0, 0, false);
 		string[] ops = { "Move", "Rot", "Scale", "Remove", "Copy" };
-		for (int i = 0; i < 5; i++) Button("btn" + ops[i], one, ops[i].ToUpper(), null, 0, 200 - i * 100);
+		for (int i = 0; i < 5; i++) Button("btn" + ops[i], one, ops[i].ToUpper(), null, 0, 50 - i * 100);
 		var ur = Ui("UndoRedoBoard", e, 0, -450, false);
 		Button("btnUndo", ur, "UNDO", null, -100);
 		Button("btnRedo", ur, "REDO", null, 100);

@@ -62,7 +62,9 @@ namespace UnityEngine
 		}
 
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 lossyScale => (object)par == null ? ls : Vector3.Scale(par.lossyScale, ls);
+		// each local axis scaled by the parent's lossy scale after this transform's rotation
+		public Vector3 lossyScale => (object)par == null ? ls : new Vector3(ls.x * axis(Vector3.right), ls.y * axis(Vector3.up), ls.z * axis(Vector3.forward));
+		float axis(Vector3 a) => Vector3.Scale(par.lossyScale, lr * a).magnitude;
 
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 up => rotation * Vector3.up;
