@@ -11,4 +11,8 @@ public class Jib {
 	public int idMatEdge = -1;
 	public int idMatRail = -1;
 	public int idMatContainer = -1;
+
+	public Jib Copy() {
+		return (Jib)MemberwiseClone();
+	}
 }

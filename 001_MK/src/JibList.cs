@@ -370,7 +370,7 @@ public class JibList : MonoBehaviour
             fromJib.idMatBank != toJ.idMatBank || fromJib.idMatEdge != toJ.idMatEdge ||
             fromJib.idMatRail != toJ.idMatRail || fromJib.idMatContainer != toJ.idMatContainer)
         {
-            stackAction(fromJib, toJ);
+            stackAction(fromJib, toJ.Copy());    // Undo lifts the list's entry; the history keeps its own
             Jibs.Remove(fromJ);
             Jibs.Add(toJ);
         }

@@ -108,8 +108,9 @@ static class SoloPark
 			}
 			cur.SetActive(false);
 		}
+		// drag cylinders, long along local y: ParkEditor reads X drags as start - hit, Y and Z as hit - start, so X points to -x
 		var cys = Obj("goCys", go.transform);
-		foreach (var (name, rot) in new[] { ("goCyXinc", new Vector3(0, 0, -90)), ("goCyYinc", Vector3.zero), ("goCyZinc", new Vector3(90, 0, 0)) }) {
+		foreach (var (name, rot) in new[] { ("goCyXinc", new Vector3(0, 0, 90)), ("goCyYinc", Vector3.zero), ("goCyZinc", new Vector3(90, 0, 0)) }) {
 			var c = Obj(name, cys.transform);
 			c.transform.localRotation = Quaternion.Euler(rot);
 			c.tag = "CursorCys";
@@ -355,8 +356,8 @@ static class SoloPark
 		string[] ops = { "Move", "Rot", "Scale", "Remove", "Copy" };
 		for (int i = 0; i < 5; i++) Button("btn" + ops[i], one, ops[i].ToUpper(), null, 0, 50 - i * 100);
 		var ur = Ui("UndoRedoBoard", e, 0, -450, false);
-		Button("btnUndo", ur, "UNDO", null, -100);
-		Button("btnRedo", ur, "REDO", null, 100);
+		Button("btnUndo", ur, "UNDO", null, -100, 0, false);
+		Button("btnRedo", ur, "REDO", null, 100, 0, false);
 		var cap = Ui("captureBoard", e, 0, 0, false);
 		Button("btnCapture", cap, "CAPTURE", null, -100);
 		Button("btnCaptureCancel", cap, "CANCEL", null, 100);

@@ -172,7 +172,7 @@ namespace UnityEngine
 						}
 				}
 			}
-			return t <= max;
+			return t <= max && t < float.PositiveInfinity;	// no hit leaves t infinite, and max may be Infinity
 		}
 
 		static void RayBox(Vector3 o, Vector3 d, Vector3 h, ref float best)
