@@ -260,7 +260,7 @@ static class SoloPark
 		}
 		Button("btnPolicy", s, "PRIVACY POLICY", null, 0, -400);
 		var p = Ui("goPolicy", s, 0, 0, false);
-		Text("goTxPolicyJa", p, "プライバシーポリシー: 広告のためにデータを使います。");
+		Text("goTxPolicyJa", p, "プライバシーポリシー: 広告のためにデータを使います。", 0, 0, false);	// "en" by default
 		Text("goTxPolicyEn", p, "Privacy policy: this app uses data for ads.");
 		Button("btnPolicyDetail", p, "DETAIL", null, 0, -200);
 	}
