@@ -90,20 +90,21 @@ public class ParkMenuJobs
 	[Fact] // Job 10
 	public void ShopButtonsPayOutAndVideosPayAfterTheAd()
 	{
-		string o = Park("click btnMenu\nclick btnAddCoin\nclick btnCoin100\nshow txQuestion\nclick btnYes\nshow txCoin\n" +
-			"click btnCoin500\nshow txCoin\nclick btnCoin1000\nshow txCoin\nclick btnCoin3000\nclick btnYes\nshow txCoin\nclick btnCoinBack\n" +
-			"click btnAddX\nclick btnX10\nshow txQuestion\nclick btnYes\nshow txX\nclick btnX50\nclick btnYes\nshow txX\n" +
-			"click btnX100\nclick btnYes\nshow txX\nclick btnX300\nshow txQuestion\nclick btnYes\nshow txX\nclick btnXBack\nshow Dialog/goX");
+		// X shop first: the 100 and 3000 coin buttons name an X price that the game never takes (left as is).
+		string o = Park("click btnMenu\nclick btnAddX\nclick btnX10\nshow txQuestion\nclick btnYes\nshow txX\nclick btnX50\nclick btnYes\nshow txX\n" +
+			"click btnX100\nclick btnYes\nshow txX\nclick btnX300\nshow txQuestion\nclick btnYes\nshow txX\nclick btnXBack\nshow Dialog/goX\n" +
+			"click btnAddCoin\nclick btnCoin100\nshow txQuestion\nclick btnYes\nshow txCoin\nclick btnCoin500\nshow txCoin\n" +
+			"click btnCoin1000\nshow txCoin\nclick btnCoin3000\nclick btnYes\nshow txCoin\nclick btnCoinBack\nshow goXtoCoin");
+		Assert.Contains("txQuestion: active=true text=你想要获得25个X现金嘛 ?", o);
+		Assert.Contains("txX: active=true text=125", o);
+		Assert.Contains("android: CashVideo\ntxX: active=true text=175", o);
+		Assert.Contains("txX: active=true text=275\ntxQuestion: active=true text=你想要获得300个X现金嘛  ?\ntxX: active=true text=275\n" +
+			"Dialog/goX: active=false", o);	// X300: nothing
 		Assert.Contains("txQuestion: active=true text=想要获得100个金币嘛？ |  | 它需要10个现金来兑换", o);
 		Assert.Contains("txCoin: active=true text=600", o);
 		Assert.Contains("android: CoinChaPing\ntxCoin: active=true text=1100", o);
 		Assert.Contains("android: CoinVideo\ntxCoin: active=true text=2100", o);
-		Assert.Contains("txCoin: active=true text=5100", o);
-		Assert.Contains("txQuestion: active=true text=你想要获得25个X现金嘛 ?", o);
-		Assert.Contains("txX: active=true text=125", o);
-		Assert.Contains("android: CashVideo\ntxX: active=true text=175", o);
-		Assert.EndsWith("txX: active=true text=275\ntxQuestion: active=true text=你想要获得300个X现金嘛  ?\ntxX: active=true text=275\n" +
-			"Dialog/goX: active=false text=\n", o);	// X300: nothing
+		Assert.EndsWith("txCoin: active=true text=5100\ngoXtoCoin: active=false text=\n", o);
 	}
 
 	[Fact] // Job 11
