@@ -37,6 +37,7 @@ namespace StandIn
 		static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
 		static readonly List<string> adCallbacks = new List<string>();
 		internal static double now;
+		static double fixedOwed;	// scaled time not yet run by FixedUpdate and physics
 		internal static bool inStep;
 		internal static string pendingScene;
 		static bool live, building, needWake, inEof;
@@ -96,7 +97,8 @@ namespace StandIn
 			foreach (var arg in ads)
 				foreach (var g in objects.ToArray())
 					if (g.InScene) foreach (var c in g.components.ToArray()) if (c is MonoBehaviour m) Send(m, "AdSuccessCallBack", arg);
-			if (Time.timeScale > 0f)
+			// As in Unity, the fixed step follows scaled time: at timeScale 0.3 one frame in about three and a third.
+			for (fixedOwed += 0.02 * Time.timeScale; fixedOwed > 0.02 - 1e-6; fixedOwed -= 0.02)
 			{
 				Time.deltaTime = Time.fixedDeltaTime;
 				StartAll();
