@@ -180,15 +180,18 @@ static class Program
 	}
 
 	// By full hierarchy path, else by path suffix or unique name, among objects passing the filter;
-	// active ones only, unless onlyActive is false (show). Prints an error and returns null if none or many.
+	// active ones only, unless onlyActive is false (show). "PATH#N" picks the N-th of several (scene order, from 1),
+	// e.g. one of a list's "TrickBar(Clone)" rows. Prints an error and returns null if none or many.
 	static GameObject Find(string path, Func<GameObject, bool> ok, bool onlyActive = true)
 	{
+		int hash = path.LastIndexOf('#'), nth = 0;
+		if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
 		var all = Engine.SceneObjects().Where(ok).ToList();
 		var hits = all.Where(g => PathOf(g) == path).ToList();
 		if (hits.Count == 0) hits = all.Where(g => PathOf(g).EndsWith("/" + path)).ToList();
 		var active = hits.Where(g => g.activeInHierarchy).ToList();
 		if (active.Count > 0 || onlyActive) hits = active;
-		if (hits.Count == 1) return hits[0];
+		if (nth > 0 ? nth <= hits.Count : hits.Count == 1) return hits[Math.Max(nth, 1) - 1];
 		Console.WriteLine(hits.Count == 0 ? "error: not found: " + path : "error: ambiguous: " + path);
 		return null;
 	}
