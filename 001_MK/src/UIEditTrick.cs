@@ -168,6 +168,8 @@ public class UIEditTrick : MonoBehaviour
                     var ns = ti.Type == TrickInfo.TrickType.NOLLIE;//ノーリーならtrue
 
                     var nn = i;
+                    utb.DeactivateAction = () => { DB.instance.dbTrick.TrickActivate(nn, false); AdjustScoreByActCnt(); };
+                    utb.ActivateAction = () => { DB.instance.dbTrick.TrickActivate(nn, true); AdjustScoreByActCnt(); };
                     DB.instance.dbTrick.TrickActivate(nn, false);//初めからだとスコアが入りすぎるので
 
                     if (ti.Type != TrickInfo.TrickType.GRIND)
