@@ -69,9 +69,9 @@ public class ParkEditTests
 	[Fact] // Job 14
 	public void EditTricksTapsDeactivateAndActivateWithThePenaltyAndKeepItOnBack()
 	{
-		string o = Run("wait 10\nclick btnMenu\nclick btnEditTrick\nclick goListContentAir/TrickBar(Clone)#1\nscreen\n"
+		string o = Run("wait 1\nclick btnMenu\nclick btnEditTrick\nclick goListContentAir/TrickBar(Clone)#1\nscreen\n"
 			+ "click goListContentAir/TrickBar(Clone)#1\nscreen\nclick goListContentAir/TrickBar(Clone)#1\nclick btnTabGrind\nscreen\n"
-			+ "click btnBack\nclick btnEditTrick\nclick btnTabAir\nshow TrickBar(Clone)/goTutaOff#1\nclick btnBack\nclick btnGoMy\nwait 1\nkey F\nwait 3\nshow txTrick");
+			+ "click btnBack\nclick btnEditTrick\nclick btnTabAir\nshow TrickBar(Clone)/goTutaOff#1\nclick btnBack\nclick btnGoMy\nwait 5\nkey F\nwait 3\nshow txTrick");
 		string[] s = o.Split("audio: ");
 		foreach (string n in new[] { "Kickflip", "Heelflip", "Pop Shove-it", "Ollie", "Shove-it" })
 			Assert.Contains(List + n, s[0]);

@@ -33,13 +33,13 @@ public class ParkMenuJobs
 		Assert.Contains("txSta: active=true text=51 / 100", Park("click btnMenu\nwait 1.5\nshow txSta", Seed("dbSta=50", "dbStartRecover=0")));
 
 		string d = Seed("dbSta=1", "dbStartRecover=0");
-		string a = Park("wait 2\nshow txSta\nwait 10\nshow txQuestion\nclick btnNo\nshow btnGoMy", d);
+		string a = Park("wait 2\nshow txSta\nkey F\nwait 1\nclick Tips/TipsPan/Yes\nwait 3\nshow txQuestion\nclick btnNo\nshow btnGoMy", d);
 		Assert.Contains("txSta: active=false text=0 / 100", a);
 		Assert.Contains("txQuestion: active=true text=精力用完了 | 你想通过购买回复 X 5？", a);
 		Assert.Contains("btnGoMy: active=true text=SKATE", a);	// No: to the menu
 
-		// Next start, still at 0: tired at the first landing; Yes pays X5 and refills.
-		string b = Park("wait 12\nclick btnYes\nshow txQuestion\nclick btnOk\nclick btnMenu\nshow txSta\nshow txX", d);
+		// Next start, still at 0: tired at the first landing (after the new-trick tip); Yes pays X5 and refills.
+		string b = Park("wait 1\nkey F\nwait 1\nclick Tips/TipsPan/Yes\nwait 3\nclick btnYes\nshow txQuestion\nclick btnOk\nclick btnMenu\nshow txSta\nshow txX", d);
 		Assert.Contains("txQuestion: active=true text=Recovered stamina.", b);
 		Assert.Contains("txSta: active=true text=100 / 100", b);
 		Assert.Contains("txX: active=true text=95", b);

@@ -168,8 +168,7 @@ public class UIEditTrick : MonoBehaviour
                     var ns = ti.Type == TrickInfo.TrickType.NOLLIE;//ノーリーならtrue
 
                     var nn = i;
-                    utb.DeactivateAction = () => { DB.instance.dbTrick.TrickActivate(nn, false); AdjustScoreByActCnt(); };
-                    utb.ActivateAction = () => { DB.instance.dbTrick.TrickActivate(nn, true); AdjustScoreByActCnt(); };
+                    utb.DeactivateAction = () => {
                     DB.instance.dbTrick.TrickActivate(nn, false);//初めからだとスコアが入りすぎるので
 
                     if (ti.Type != TrickInfo.TrickType.GRIND)
@@ -182,13 +181,16 @@ public class UIEditTrick : MonoBehaviour
                         //グラインド系は
                         uiController.skater.ShowTrickGrind(mn);
                     }
+                    };
                     if (ti.Type != TrickInfo.TrickType.GRIND)
                     {
                         listUtbAir.Add(utb);
+                        utb.ActivateAction = () => {
                         uiController.skater.ShowTrick(mn, ns);
                         DB.instance.dbTrick.TrickActivate(nn, true);
 
                         AdjustScoreByActCnt();
+                        };
                         if (cntAir > 5)
                         {
                             heightAir += 120;
@@ -197,8 +199,10 @@ public class UIEditTrick : MonoBehaviour
                     }
                     else
                     {
+                        utb.ActivateAction = () => {
                         uiController.skater.ShowTrickGrind(mn);
                         DB.instance.dbTrick.TrickActivate(nn, true);
+                        };
                         if (cntGrind > 5)
                         {
                             heightGrind += 120;
