@@ -51,6 +51,7 @@ static class Program
 				Console.WriteLine("scene: " + scene);
 			}
 		};
+		if (start != "0" && start != "Splash") Engine.Step();	// only scene 0 starts at time 0; the others come after a frame
 		cmd("scene " + start);
 		string l;
 		while ((l = Console.ReadLine()) != null && l.Trim() != "quit")
@@ -116,8 +117,10 @@ static class Program
 			break;
 		case "show": {
 			var go = Find(arg, g => true, false);
+			var tx = go == null ? null : go.GetComponent<Text>();	// a coloured text also tells its colour
 			if (go != null)
-				Console.WriteLine(arg + ": active=" + (go.activeInHierarchy ? "true" : "false") + " text=" + OneLine(TextOf(go)));
+				Console.WriteLine(arg + ": active=" + (go.activeInHierarchy ? "true" : "false") + " text=" + OneLine(TextOf(go))
+					+ (tx != null && tx.color != Color.white ? " color=" + tx.color : ""));
 			return;
 		}
 		case "screen": Screen(); return;

@@ -11,7 +11,13 @@ static class SoloPark
 		var attach = Obj("Attach", null);
 		attach.AddComponent<ProgressManager>();
 		attach.AddComponent<GameSound>();
+		Objects();
+		Binder.BindScene();
+	}
 
+	// The park's objects and UI besides "Attach" (BattlePark shares them); returns the battle UI's place, goUiBattle.
+	internal static GameObject Objects()
+	{
 		var cam = MainCamera();
 		Editor();
 		for (int i = 0; i < 3; i++) {		// steps for run mode, shown while running
@@ -31,7 +37,7 @@ static class SoloPark
 		var js = Ui("goUiJs", park);
 		Ui("rectUiJoyStick", js, -700, -350);
 		Ui("rectUiJoyStickOllie", js, 700, -350);
-		Ui("goUiBattle", park, 0, 0, false);
+		var battle = Ui("goUiBattle", park, 0, 0, false);
 		Button("btnBack", park, "BACK", null, -900, 500);
 		Header(park);
 		MainMenu(park);
@@ -63,8 +69,7 @@ static class SoloPark
 		Button("btnGoBack", time, "TITLE", uic.GoBack, -200, -100);
 		Button("btnWatchAd", time, "WATCH AD +90 s", uic.WatchAd, 200, -100);
 		Text("mTimeText", canvas, "01:30", 0, 500);
-
-		Binder.BindScene();
+		return battle;
 	}
 
 	static GameObject MainCamera()
