@@ -85,12 +85,13 @@ public class JibDB {
 
 	// Park 0 is the player's park; the other parks came from the game's server, which this build does not reach.
 	public string GetJsonPark(int parkId) {
+		const string emptyPark = "{\"idmg\":2,\"parkInfo\":[]}";	//no park saved: bare ground
 		if(parkId != 0) {
-			return string.Empty;
+			return emptyPark;
 		}
 		if(string.IsNullOrEmpty(JsonParkMy) && File.Exists(DB.instance.GetParkJsonPath())) {
 			JsonParkMy = File.ReadAllText(DB.instance.GetParkJsonPath());
 		}
-		return JsonParkMy ?? string.Empty;
+		return string.IsNullOrEmpty(JsonParkMy) ? emptyPark : JsonParkMy;
 	}
 }
