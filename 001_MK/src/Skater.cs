@@ -1088,11 +1088,11 @@ public class Skater : MonoBehaviour {
 			(eTRA.x < 180f && eTRA.x > 60f) ||
 			(eTRA.z > 180 && eTRA.z < 300f) ||
 			(eTRA.z < 180 && eTRA.z > 60f)) {
-			if(Physics.Raycast(CenterOfBalance.position, Vector3.down, out hit, .8f)) {
+			if(Physics.Raycast(CenterOfBalance.position, Vector3.down, out hitFO, .8f)) {
 				if(skst.state != SkaterState.State.OLLIE) {
 					Tra.position += (Tra.up + Vector3.up) / 4f;
 				} else {
-					q = Quaternion.FromToRotation(Vector3.up, hit.normal);
+					q = Quaternion.FromToRotation(Vector3.up, hitFO.normal);
 					q *= Quaternion.Euler(0f, yy, 0f);
 					Tra.rotation = q;
 					skst.ToState(SkaterState.State.FALLOVER);

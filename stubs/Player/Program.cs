@@ -189,7 +189,7 @@ static class Program
 		var active = hits.Where(g => g.activeInHierarchy).ToList();
 		if (active.Count > 0 || onlyActive) hits = active;
 		if (hits.Count == 1) return hits[0];
-		Console.WriteLine(hits.Count == 0 ? "error: not found: " + path : "error: ambiguous: " + path);
+		Console.WriteLine(hits.Count == 0 ? "error: not found: " + path : "error: ambiguous: " + path + " (" + hits.Count + " found)");
 		return null;
 	}
 }

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Xunit;
+using Engine = StandIn.Engine;
+
+// Job tests of the park scene's skating: park start, skating, grinding, run and coffin, warp pads, bots.
+public class ParkSkateTests
+{
+	// The opening trick show (every owned trick at once) lands after ~9 s.
+	const string Start = "wait 10\n";
+	const string Yes = "click Tips/TipsPan/Yes\nframes 5\n";
+
+	// A data folder with a park file: "empty", or twelve flat bars (36) sunk to floor level as spokes from 3 to 11 m
+	// around the origin ("rails": standing on the floor); "warp" puts them around (0, 150) and a warp pad pair at the
+	// origin and at (0, 150). The skater starts facing the origin, so riding straight on meets a spoke along its line.
+	static string Park(string kind)
+	{
+		string dir = HostRun.NewDataDir();
+		var p = new List<string>();
+		Func<int, string, int, string, string> piece = (id, pos, yaw, sca) =>
+			"{\"a\":" + id + ",\"b\":" + p.Count + ",\"c\":\"" + pos + "\",\"d\":\"0," + yaw + ",0\",\"e\":\"" + sca + "\",\"f\":-1,\"g\":-1,\"h\":-1,\"i\":-1}";
+		int cz = kind == "warp" ? 150 : 0;
+		if (kind == "warp") {
+			p.Add(piece(59, "0,0,0", 0, "2,1,2"));
+			p.Add(piece(59, "0,0,150", 0, "1,1,1"));
+		}
+		double y = kind == "rails" ? 0 : -0.4;
+		for (int k = 0; kind != "empty" && k < 12; k++)
+			p.Add(piece(36, FormattableString.Invariant($"{7 * Math.Sin(k * Math.PI / 6):0.###},{y},{cz + 7 * Math.Cos(k * Math.PI / 6):0.###}"), k * 30, "3,1,2"));
+		File.WriteAllText(Path.Combine(dir, "park.json"), "{\"idmg\":2,\"parkInfo\":[" + string.Join(",", p) + "]}");
+		return dir;
+	}
+
+	// The screens ("screen" outputs) of a run, in order; digit-only log lines dropped.
+	static string[] Screens(string output)
+	{
+		return Regex.Split(string.Join("\n", output.Split('\n').Where(l => !Regex.IsMatch(l, @"^\d+$"))), @"audio: \w+\n?");
+	}
+
+	[Fact]
+	public void ParkIsGeneratedSavedAndLoadedWithWearAndBots()
+	{
+		string dir = HostRun.NewDataDir();
+		string run1 = HostRun.Run("SoloPark", "wait 1\nshow skater(Clone)/txmRank\nclick btnMenu\nclick btnEditSkater\nclick btnPersons\nclick tex1\n" +
+			"click Park/btnBack\nclick Park/btnBack\nwait 1\nclick btnSetting\ndown btnBotOff\nup btnBotOff 0 0\nclick Park/btnBack\nframes 2\nshow skater(Clone)/txmRank\n", dir);
+		string json = File.ReadAllText(Path.Combine(dir, "park.json"));
+		var last = Regex.Matches(json, "\"a\":(\\d+),\"b\":(\\d+)").Last();
+		string piece = "ParkEditor/" + int.Parse(last.Groups[2].Value).ToString("000") + "_" + int.Parse(last.Groups[1].Value).ToString("000");
+		Assert.Contains("ReservePark", run1);		// generated and saved
+		Assert.Contains("error: ambiguous: skater(Clone)/txmRank (4 found)", run1);	// the skater and three bots
+		Assert.Contains("skater(Clone)/txmRank: active=false text=1", run1);			// bots off: the skater alone
+
+		string run2 = HostRun.Run("SoloPark", "wait 1\nshow " + piece + "\nshow person_women_t1p1(Clone)\nshow skater(Clone)/txmRank\n", dir);
+		Assert.DoesNotContain("ReservePark", run2);
+		Assert.Equal(json, File.ReadAllText(Path.Combine(dir, "park.json")));
+		Assert.Contains(piece + ": active=true", run2);
+		Assert.Contains("person_women_t1p1(Clone): active=true", run2);				// the wear chosen last time
+		Assert.Contains("skater(Clone)/txmRank: active=false text=1", run2);
+	}
+
+	[Fact]
+	public void PushOllieLandBrakeAndFall()
+	{
+		var s = Screens(HostRun.Run("SoloPark", Start + "stick Vertical 1\nwait 2\nstick Vertical 0\ndown btnOllie\nframes 10\nup btnOllie 0 0\nscreen\n" +
+			"wait 1.5\nscreen\n" + Yes + "screen\nstick Vertical -1\nwait 1.5\nstick Vertical 0\nkeydown F\nframes 10\nkeyup F\nwait 1.5\n" + Yes +
+			"screen\nstick VerticalOllie 0.4\nkeydown F\nframes 10\nkeyup F\nstick VerticalOllie 0\nscreen\nwait 1.5\nscreen\n", Park("empty")));
+		Assert.Contains("txTrick:  + 250   Kickflip", s[0]);		// the next active trick, its score
+		Assert.Contains("txTrickNext: >>  Heelflip", s[1]);		// landed: the next trick, with the first-time tip
+		Assert.Contains("TipsPan/TipsText", s[1]);
+		double pushed = double.Parse(Regex.Match(s[2], @"txTrick:  x ([\d.]+)").Groups[1].Value);
+		double braked = double.Parse(Regex.Match(s[3], @"txTrick:  x ([\d.]+)").Groups[1].Value);
+		Assert.InRange(pushed, 1.7, 2.5);	// the bonus counts the speed the push kicks gave
+		Assert.InRange(braked, 1.2, 1.5);	// braked to a stop: air only
+		Assert.Contains("txTrick:  + 244   Pop Shove-it", s[4]);
+		Assert.DoesNotContain("txTrick", s[5]);	// the flip landed on its side: fell over, no score
+	}
+
+	[Fact]
+	public void GrindingASpokeScoresItsTrick()
+	{
+		var s = Screens(HostRun.Run("SoloPark", Start + "stick Vertical 1\nwait 2\nstick Vertical 0\nwait 11\nscreen\n" + Yes + "screen\n", Park("spokes")));
+		Assert.Matches(@"txTrick:  \+ \d+   50-50", s[0]);	// straight on the rail: 50-50
+		Assert.Matches(@"txTrick:  x [\d.]+ ", s[1]);		// off the rail: landed, the bonus
+	}
+
+	[Fact]
+	public void RunAndCoffinAndBack()
+	{
+		var s = Screens(HostRun.Run("SoloPark", Start + "click btnRun\nshow RunPlate0\nscreen\nclick btnSkateBack\nshow RunPlate0\nscreen\n" +
+			"click btnCoffin\nkeydown F\nframes 5\nkeyup F\nscreen\nwait 1.5\n" + Yes + "click btnSkateBack\nwait 1\nscreen\n", Park("empty")));
+		Assert.Contains("RunPlate0: active=true", s[0]);
+		Assert.Contains("btnSkateBack/Text: SKATE", s[0]);
+		Assert.DoesNotContain("btnRun/", s[0]);
+		Assert.Contains("RunPlate0: active=false", s[1]);
+		Assert.Contains("btnRun/Text: RUN", s[1]);
+		Assert.Contains("txTrick:  + 200   Coffin Air", s[2]);
+		Assert.DoesNotContain("btnCoffin/", s[2]);
+		Assert.Contains("btnCoffin/Text: COFFIN", s[3]);
+		Assert.DoesNotContain("btnSkateBack/", s[3]);
+	}
+
+	[Fact]
+	public void WarpPadSendsTheSkaterToItsTwin()
+	{
+		// Heading for the pad at the origin; only its twin has rails near it.
+		var s = Screens(HostRun.Run("SoloPark", Start + "stick Vertical 1\nwait 2\nstick Vertical 0\nwait 11\nscreen\n", Park("warp")));
+		Assert.Matches(@"txTrick:  \+ \d+   50-50", s[0]);
+	}
+
+	[Fact]
+	public void BotsRideAimOllieAndGrind()
+	{
+		// The solo park hides the bots' name tags, so nothing on its screen follows them: watch them in process.
+		Engine.DataPath = Park("rails");
+		typeof(DB).GetField("inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		var host = Assembly.Load("Player");
+		host.GetType("Prefabs").GetMethod("Register").Invoke(null, null);
+		Engine.RegisterScene("SoloPark", () => host.GetType("SoloPark").GetMethod("Build").Invoke(null, null));
+		var outp = Engine.Out;
+		Engine.Out = _ => { };
+		var seen = new HashSet<string>();
+		try {
+			Engine.LoadScene("SoloPark");
+			Engine.Step();
+			var bots = DB.instance.Skaters.Where(b => b.IsAi).ToList();
+			var from = bots.Select(b => b.transform.position).ToList();
+			Assert.Equal(3, bots.Count);
+			for (int f = 0; f < 1500; f++) {
+				Engine.Step();
+				for (int i = 0; i < 3; i++)
+					seen.UnionWith(new[] { i + " aims " + bots[i].skai.targetType, i + " " + bots[i].skst.state, i + " " + bots[i].grind.grindType,
+						i + (UnityEngine.Vector3.Distance(from[i], bots[i].transform.position) > 10 ? " moved" : "") });
+			}
+		}
+		finally {
+			Engine.Out = outp;
+		}
+		for (int i = 0; i < 3; i++)
+			foreach (string s in new[] { " moved", " aims GRIND", " OLLIE", " RAIL" })
+				Assert.Contains(i + s, seen);
+	}
+}
