@@ -10,8 +10,9 @@ using Engine = StandIn.Engine;
 // Job tests of the park scene's skating: park start, skating, grinding, run and coffin, warp pads, bots.
 public class ParkSkateTests
 {
-	// The opening trick show (every owned trick at once) lands after ~9 s.
-	const string Start = "wait 10\n";
+	// Bots off in the settings (a bot riding into the skater stops it), then the opening trick show (every owned trick
+	// at once) lands after ~9 s.
+	const string Start = "click btnMenu\nclick btnSetting\ndown btnBotOff\nup btnBotOff 0 0\nclick Park/btnBack\nclick btnGoMy\nwait 10\n";
 	const string Yes = "click Tips/TipsPan/Yes\nframes 5\n";
 
 	// A data folder with a park file: "empty", or twelve flat bars (36) sunk to floor level as spokes from 3 to 11 m
@@ -82,9 +83,9 @@ public class ParkSkateTests
 	[Fact]
 	public void GrindingASpokeScoresItsTrick()
 	{
-		var s = Screens(HostRun.Run("SoloPark", Start + "stick Vertical 1\nwait 2\nstick Vertical 0\nwait 11\nscreen\n" + Yes + "screen\n", Park("spokes")));
+		var s = Screens(HostRun.Run("SoloPark", Start + "stick Vertical 1\nwait 2\nstick Vertical 0\nwait 11\nscreen\n" + Yes + "wait 1.5\nscreen\n", Park("spokes")));
 		Assert.Matches(@"txTrick:  \+ \d+   50-50", s[0]);	// straight on the rail: 50-50
-		Assert.Matches(@"txTrick:  x [\d.]+ ", s[1]);		// off the rail: landed, the bonus
+		Assert.Matches(@"txTrick:  x [\d.]+ ", s[1]);		// off the rails (the spoke across the middle too): landed, the bonus
 	}
 
 	[Fact]
@@ -111,21 +112,35 @@ public class ParkSkateTests
 		Assert.Matches(@"txTrick:  \+ \d+   50-50", s[0]);
 	}
 
-	[Fact]
-	public void BotsRideAimOllieAndGrind()
+	// Loads the host's SoloPark over a data folder in this process (the host's classes are internal: by reflection).
+	static void InPark(string dir, bool bots, Action body)
 	{
-		// The solo park hides the bots' name tags, so nothing on its screen follows them: watch them in process.
-		Engine.DataPath = Park("rails");
+		Engine.DataPath = dir;
 		typeof(DB).GetField("inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		DB.instance.IsBot = bots;
 		var host = Assembly.Load("Player");
 		host.GetType("Prefabs").GetMethod("Register").Invoke(null, null);
 		Engine.RegisterScene("SoloPark", () => host.GetType("SoloPark").GetMethod("Build").Invoke(null, null));
 		var outp = Engine.Out;
 		Engine.Out = _ => { };
-		var seen = new HashSet<string>();
 		try {
 			Engine.LoadScene("SoloPark");
 			Engine.Step();
+			body();
+		}
+		finally {
+			Engine.Out = outp;
+			Engine.SetAxis("Horizontal", 0);
+			Engine.SetAxis("Vertical", 0);
+		}
+	}
+
+	[Fact]
+	public void BotsRideAimOllieAndGrind()
+	{
+		// The solo park hides the bots' name tags, so nothing on its screen follows them: watch them in process.
+		var seen = new HashSet<string>();
+		InPark(Park("rails"), true, () => {
 			var bots = DB.instance.Skaters.Where(b => b.IsAi).ToList();
 			var from = bots.Select(b => b.transform.position).ToList();
 			Assert.Equal(3, bots.Count);
@@ -135,12 +150,28 @@ public class ParkSkateTests
 					seen.UnionWith(new[] { i + " aims " + bots[i].skai.targetType, i + " " + bots[i].skst.state, i + " " + bots[i].grind.grindType,
 						i + (UnityEngine.Vector3.Distance(from[i], bots[i].transform.position) > 10 ? " moved" : "") });
 			}
-		}
-		finally {
-			Engine.Out = outp;
-		}
+		});
 		for (int i = 0; i < 3; i++)
 			foreach (string s in new[] { " moved", " aims GRIND", " OLLIE", " RAIL" })
 				Assert.Contains(i + s, seen);
+	}
+
+	[Fact]
+	public void StickSideTurnsTheSkaterAndItsTravel()
+	{
+		// Turning shows nothing on the screen: the stick's side turns the skater, and the travel follows (no side slip).
+		InPark(Park("empty"), false, () => {
+			var sk = DB.instance.Skaters.First(b => !b.IsAi);
+			Engine.Run(10);
+			Engine.SetAxis("Vertical", 1);
+			Engine.Run(2);
+			float yaw = sk.transform.eulerAngles.y;
+			Engine.SetAxis("Vertical", 0);
+			Engine.SetAxis("Horizontal", 1);
+			Engine.Run(1);
+			var v = sk.Rigi.velocity;
+			Assert.InRange(UnityEngine.Mathf.DeltaAngle(yaw, sk.transform.eulerAngles.y), 60f, 120f);
+			Assert.True(v.magnitude > 5f && UnityEngine.Vector3.Angle(v, sk.transform.forward) < 5f);
+		});
 	}
 }
