@@ -195,7 +195,7 @@ static class Program
 		var active = hits.Where(g => g.activeInHierarchy).ToList();
 		if (active.Count > 0 || onlyActive) hits = active;
 		if (nth > 0 ? nth <= hits.Count : hits.Count == 1) return hits[Math.Max(nth, 1) - 1];
-		Console.WriteLine(hits.Count == 0 ? "error: not found: " + path : "error: ambiguous: " + path);
+		Console.WriteLine(hits.Count == 0 ? "error: not found: " + path : "error: ambiguous: " + path + " (" + hits.Count + " found)");
 		return null;
 	}
 }
