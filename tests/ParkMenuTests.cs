@@ -127,7 +127,7 @@ public class ParkMenuJobs
 		string o = Park("click btnMenu\nshow skater(Clone)\nclick btnSetting\ndown btnLangEn\nup btnLangEn 100 0\ndown btnSoundOn\nup btnSoundOn 100 0\n" +
 			"down btnBotOn\nup btnBotOn 100 0\nclick btnPolicy\nshow goTxPolicyJa\nshow goTxPolicyEn\nclick btnBack\nshow goPolicy\nshow Setting\n" +
 			"click btnBack\nshow Setting\nshow skater(Clone)", d);
-		Assert.Contains("error: ambiguous: skater(Clone)", o);	// the player and three bots
+		Assert.Contains("error: ambiguous: skater(Clone) (4 found)", o);	// the player and three bots
 		Assert.Contains("\nFalse\n", o);	// sound off
 		Assert.Contains("goTxPolicyJa: active=true", o);
 		Assert.Contains("goTxPolicyEn: active=false", o);
@@ -142,7 +142,7 @@ public class ParkMenuJobs
 			"click btnSetting\ndown btnBotOff\nup btnBotOff -100 0\nclick btnBack\nshow skater(Clone)", d);
 		Assert.Contains("skater(Clone): active=true", b);
 		Assert.Contains("現在のあなたの評価です", b);
-		Assert.EndsWith("error: ambiguous: skater(Clone)\n", b);
+		Assert.EndsWith("error: ambiguous: skater(Clone) (4 found)\n", b);
 	}
 
 	[Fact] // Job 17
