@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -26,6 +28,27 @@ static class HostRun
 			if (p.ExitCode != 0) throw new Exception("host exited " + p.ExitCode + ":\n" + outp.Result + err.Result);
 			return outp.Result;
 		}
+	}
+
+	// SoloPark's output without the bare trick ids UIEditTrick.Update logs every frame.
+	public static string Park(string commands, string dataDir = null)
+	{
+		return Regex.Replace(Run("SoloPark", commands, dataDir).Replace("\r", ""), @"(?m)^\d+\n", "");
+	}
+
+	// A data folder whose save holds these values, written through the game's own store: "key=value", "!key=value"
+	// encrypted (key names as DB.cs keeps them; dbStartRecover=0 puts the stamina clock long ago).
+	public static string Seed(params string[] kv)
+	{
+		string d = NewDataDir();
+		StandIn.Engine.DataPath = d;
+		foreach (string s in kv) {
+			string[] p = s.Split('=');
+			if (p[0][0] == '!') ZDatabase.WriteEnc(p[0].Substring(1), p[1]);
+			else ZDatabase.Write(p[0], p[1]);
+		}
+		PlayerPrefs.Save();
+		return d;
 	}
 
 	public static string NewDataDir()

@@ -11,21 +11,6 @@ public class ParkEditTests
 	// Taps the gacha's cards as they come; the play timer's 50 s tip may show on the way and is closed.
 	static readonly string Taps = string.Concat(Enumerable.Repeat("wait 4\nclick btnTap\nclick btnCloseTip2\n", 12)) + "wait 4\nscreen\n";
 
-	// A data folder whose save (the PlayerPrefs journal) starts with these plain values.
-	static string Seed(params string[] keyValues)
-	{
-		string d = HostRun.NewDataDir();
-		for (int i = 0; i < keyValues.Length; i += 2)
-			File.AppendAllText(Path.Combine(d, "PlayerPrefs.txt"), "[\"" + keyValues[i] + "\",\"s\",\"" + keyValues[i + 1] + "\"]\n");
-		return d;
-	}
-
-	// The host's output without the bare numbers UIEditTrick.Update logs every frame.
-	static string Run(string commands, string data = null)
-	{
-		return Regex.Replace(HostRun.Run("SoloPark", commands, data), @"(?m)^\d+\n", "");
-	}
-
 	static string[] Results(string o)
 	{
 		var names = Regex.Matches(o, @"goResult/bar\d+/txTrickName: (.+)").Select(m => m.Groups[1].Value).ToArray();
@@ -38,7 +23,7 @@ public class ParkEditTests
 	{
 		string d = HostRun.NewDataDir(), wear = "1,6,7,1,3,3,3,2,3,1,4,0,5,0,0,1,0";
 		Func<string> saved = () => Regex.Matches(File.ReadAllText(Path.Combine(d, "PlayerPrefs.txt")), "dbWear\",\"s\",\"([^\"]*)").Last().Groups[1].Value;
-		string a = Run("wait 1\nclick btnMenu\nclick btnEditSkater\nclick btnPersons\nclick tex1\nclick color2\nclick btnBack\n"
+		string a = HostRun.Park("wait 1\nclick btnMenu\nclick btnEditSkater\nclick btnPersons\nclick tex1\nclick color2\nclick btnBack\n"
 			+ "click btnHeads\nclick tex6\nclick color3\nclick type1\nclick btnBack\nclick btnTops\nclick tex7\nclick color4\nclick btnBack\n"
 			+ "click btnPants\nclick tex3\nclick color5\nclick btnBack\nclick btnShoes\nclick tex3\nclick btnBack\nclick btnDecks\nclick tex3\nscreen\n"
 			+ "click BtnCheck\nshow txQuestion\nclick btnYes\nclick btnBack\nclick btnBack\nwait 1\nshow txX", d);
@@ -52,7 +37,7 @@ public class ParkEditTests
 		Assert.Equal(wear, saved());
 
 		// Restarted: the woman with the bought cap; more than the 45 X left is refused; leaving unpaid puts the wear back.
-		string b = Run("wait 1\nclick btnMenu\nclick btnEditSkater\nclick btnHeads\nshow goListTexHeadsWomen\nshow goWakuBtnsType\n"
+		string b = HostRun.Park("wait 1\nclick btnMenu\nclick btnEditSkater\nclick btnHeads\nshow goListTexHeadsWomen\nshow goWakuBtnsType\n"
 			+ "screen\nclick tex9\nclick btnBack\nclick btnTops\nclick tex9\nclick btnBack\nclick btnShoes\nclick tex9\nclick BtnCheck\nshow txQuestion\n"
 			+ "click btnOk\nclick btnBack\nclick btnBack\nshow txQuestion\nclick btnYes\nwait 1\nshow btnEditSkater", d);
 		Assert.Contains("goListTexHeadsWomen: active=true", b);
@@ -69,7 +54,7 @@ public class ParkEditTests
 	[Fact] // Job 14
 	public void EditTricksTapsDeactivateAndActivateWithThePenaltyAndKeepItOnBack()
 	{
-		string o = Run("wait 1\nclick btnMenu\nclick btnEditTrick\nclick goListContentAir/TrickBar(Clone)#1\nscreen\n"
+		string o = HostRun.Park("wait 1\nclick btnMenu\nclick btnEditTrick\nclick goListContentAir/TrickBar(Clone)#1\nscreen\n"
 			+ "click goListContentAir/TrickBar(Clone)#1\nscreen\nclick goListContentAir/TrickBar(Clone)#1\nclick btnTabGrind\nscreen\n"
 			+ "click btnBack\nclick btnEditTrick\nclick btnTabAir\nshow TrickBar(Clone)/goTutaOff#1\nclick btnBack\nclick btnGoMy\nwait 5\nkey F\nwait 3\nshow txTrick");
 		string[] s = o.Split("audio: ");
@@ -87,15 +72,15 @@ public class ParkEditTests
 	[Fact] // Job 15
 	public void GachaDrawsOneForTenXAndElevenForHundredXOrRefuses()
 	{
-		string d = Seed("Bot", "False");
-		string a = Run("wait 10\nclick btnMenu\nclick btnEditTrick\nclick btnNewTrick1\nclick btnYes\nwait 4\nclick btnTap\n"
+		string d = HostRun.Seed("Bot=False");
+		string a = HostRun.Park("wait 1\nclick btnMenu\nclick btnEditTrick\nclick btnNewTrick1\nclick btnYes\nwait 4\nclick btnTap\n"
 			+ "show goCard/txTrick\nwait 4\nclick btnOkSingle\nscreen\nclick btnNewTrick11\nshow txQuestion", d);
 		string card = Regex.Match(a, "goCard/txTrick: active=true text=(?:NOLLIE )?(.+)").Groups[1].Value;
 		Assert.Contains(List + card, a);
 		Assert.Contains("txX: 90", a);
 		Assert.Contains("txQuestion: active=true text=对不起你的X现金不足", a);
 
-		string b = Run("wait 10\nclick btnMenu\nclick btnEditTrick\nclick btnAddX\nclick btnX50\nclick btnYes\nframes 2\n"
+		string b = HostRun.Park("wait 1\nclick btnMenu\nclick btnEditTrick\nclick btnAddX\nclick btnX50\nclick btnYes\nframes 2\n"
 			+ "click btnXBack\nclick btnNewTrick11\nclick btnYes\n" + Taps + "click btnOkResult\nwait 1\nscreen", d);
 		foreach (string n in Results(b))
 			Assert.Contains(List + n, b);
@@ -105,9 +90,9 @@ public class ParkEditTests
 	[Fact] // Job 19
 	public void PlayTimerCountsDownPausesForTipsAndEndsWithTheTimePanel()
 	{
-		string o = Run("wait 41\nscreen\nwait 2\nshow mTimeText\nclick btnCloseTip2\nshow mTimeText\nwait 20\nscreen\n"
+		string o = HostRun.Park("wait 41\nscreen\nwait 2\nshow mTimeText\nclick btnCloseTip2\nshow mTimeText\nwait 20\nscreen\n"
 			+ "click btnCloseTip3\nwait 20\nscreen\nclick Tips/TipsPan/Yes\nwait 10\nscreen\nclick btnWatchAd\nwait 2\nshow mTimeText\n"
-			+ "wait 90\nclick btnGoBack", Seed("Bot", "False"));
+			+ "wait 90\nclick btnGoBack", HostRun.Seed("Bot=False"));
 		string[] s = o.Split("audio: ");
 		Assert.Contains("TipsPan2/txTip: Tip: hold the ollie", s[0]);
 		Assert.Contains("mTimeText: 00:50", s[0]);
@@ -124,8 +109,8 @@ public class ParkEditTests
 	[Fact] // Job 20
 	public void RentalOfferFromTheFifthDayThenKeepForHundredXOrGiveBack()
 	{
-		string d = Seed("dbLoginCount", "4", "Bot", "False");   // started on four other days: today is the fifth
-		string a = Run("wait 10\nclick btnMenu\nshow txQuestion\nclick btnYes\n" + Taps + "click btnOkResult\nwait 1\nshow txQuestion", d);
+		string d = HostRun.Seed("dbLoginCount=4", "Bot=False");   // started on four other days: today is the fifth
+		string a = HostRun.Park("wait 1\nclick btnMenu\nshow txQuestion\nclick btnYes\n" + Taps + "click btnOkResult\nwait 1\nshow txQuestion", d);
 		Assert.Contains("txQuestion: active=true text=RENTAL TRICK", a);
 		Assert.Matches("txQuestion: active=false.*\n$", a);   // back in the menu: nothing more until a day has passed
 		string[] rented = Results(a);
@@ -134,14 +119,14 @@ public class ParkEditTests
 		File.Copy(Path.Combine(d, "PlayerPrefs.txt"), Path.Combine(d2, "PlayerPrefs.txt"));
 		foreach (string f in new[] { d, d2 })
 			File.AppendAllText(Path.Combine(f, "PlayerPrefs.txt"), "[\"dbRentalStart\",\"s\",\"" + DateTime.UtcNow.AddDays(-1.1).Ticks + "\"]\n");
-		string keep = Run("wait 1\nclick btnMenu\nshow txQuestion\nclick btnYes\nshow txQuestion\nclick btnOk\nclick btnEditTrick\nscreen", d);
+		string keep = HostRun.Park("wait 1\nclick btnMenu\nshow txQuestion\nclick btnYes\nshow txQuestion\nclick btnOk\nclick btnEditTrick\nscreen", d);
 		Assert.Contains("txQuestion: active=true text=The rental period has ended. | You can get the 11 tricks you rented by X100.", keep);
 		Assert.Contains("txQuestion: active=true text=You got 11 tricks.", keep);
 		Assert.Contains("txX: 0", keep);
 		foreach (string n in rented)
 			Assert.Contains(List + n, keep);
 
-		string back = Run("wait 1\nclick btnMenu\nclick btnNo\nshow txQuestion\nclick btnYes\nshow txQuestion\nclick btnOk\n"
+		string back = HostRun.Park("wait 1\nclick btnMenu\nclick btnNo\nshow txQuestion\nclick btnYes\nshow txQuestion\nclick btnOk\n"
 			+ "click btnEditTrick\nscreen", d2);
 		Assert.Contains("txQuestion: active=true text=You will lose 11 tricks you've rented.", back);
 		Assert.Contains("txQuestion: active=true text=Rental has ended.", back);

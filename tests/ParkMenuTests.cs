@@ -7,39 +7,19 @@ using Xunit;
 // Park jobs 6, 8-12 and 17 (stamina, menu, header, shops, EX exchange, settings, visitors) through the host.
 public class ParkMenuJobs
 {
-	// A data folder whose save holds these values, written through the game's own store: "key=value", "!key=value"
-	// encrypted (key names as DB.cs keeps them; dbStartRecover=0 puts the stamina clock long ago).
-	internal static string Seed(params string[] kv)
-	{
-		string d = HostRun.NewDataDir();
-		StandIn.Engine.DataPath = d;
-		foreach (string s in kv) {
-			string[] p = s.Split('=');
-			if (p[0][0] == '!') ZDatabase.WriteEnc(p[0].Substring(1), p[1]);
-			else ZDatabase.Write(p[0], p[1]);
-		}
-		PlayerPrefs.Save();
-		return d;
-	}
-
-	static string Park(string commands, string data = null)
-	{
-		return Regex.Replace(HostRun.Run("SoloPark", commands, data).Replace("\r", ""), @"(?m)^\d+\n", "");	// not the trick-id log
-	}
-
 	[Fact] // Job 6
 	public void StaminaRecoversInMenusDropsWhileSkatingAndTiresAtZero()
 	{
-		Assert.Contains("txSta: active=true text=51 / 100", Park("click btnMenu\nwait 1.5\nshow txSta", Seed("dbSta=50", "dbStartRecover=0")));
+		Assert.Contains("txSta: active=true text=51 / 100", HostRun.Park("click btnMenu\nwait 1.5\nshow txSta", HostRun.Seed("dbSta=50", "dbStartRecover=0")));
 
-		string d = Seed("dbSta=1", "dbStartRecover=0");
-		string a = Park("wait 2\nshow txSta\nkey F\nwait 1\nclick Tips/TipsPan/Yes\nwait 3\nshow txQuestion\nclick btnNo\nshow btnGoMy", d);
+		string d = HostRun.Seed("dbSta=1", "dbStartRecover=0");
+		string a = HostRun.Park("wait 2\nshow txSta\nkey F\nwait 1\nclick Tips/TipsPan/Yes\nwait 3\nshow txQuestion\nclick btnNo\nshow btnGoMy", d);
 		Assert.Contains("txSta: active=false text=0 / 100", a);
 		Assert.Contains("txQuestion: active=true text=精力用完了 | 你想通过购买回复 X 5？", a);
 		Assert.Contains("btnGoMy: active=true text=SKATE", a);	// No: to the menu
 
 		// Next start, still at 0: tired at the first landing (after the new-trick tip); Yes pays X5 and refills.
-		string b = Park("wait 1\nkey F\nwait 1\nclick Tips/TipsPan/Yes\nwait 3\nclick btnYes\nshow txQuestion\nclick btnOk\nclick btnMenu\nshow txSta\nshow txX", d);
+		string b = HostRun.Park("wait 1\nkey F\nwait 1\nclick Tips/TipsPan/Yes\nwait 3\nclick btnYes\nshow txQuestion\nclick btnOk\nclick btnMenu\nshow txSta\nshow txX", d);
 		Assert.Contains("txQuestion: active=true text=Recovered stamina.", b);
 		Assert.Contains("txSta: active=true text=100 / 100", b);
 		Assert.Contains("txX: active=true text=95", b);
@@ -48,7 +28,7 @@ public class ParkMenuJobs
 	[Fact] // Job 8
 	public void MenuShowsHeaderAndClassBackSkatesAndBackAtTheRootQuits()
 	{
-		string o = Park("click btnMenu\nscreen\nclick btnClass\nshow txQuestion\nclick btnOk\nclick btnBack\nshow btnMenu\nshow btnGoMy\n" +
+		string o = HostRun.Park("click btnMenu\nscreen\nclick btnClass\nshow txQuestion\nclick btnOk\nclick btnBack\nshow btnMenu\nshow btnGoMy\n" +
 			"key Escape\nshow txQuestion\nclick btnYes");
 		Assert.Contains("ui Canvas/Park/Header/goHeader/goSta/txSta: 100 / 100", o);
 		Assert.Contains("ui Canvas/Park/Header/goHeader/goCoin/txCoin: 500", o);
@@ -63,8 +43,8 @@ public class ParkMenuJobs
 	[Fact] // Job 9
 	public void HeaderRenamesRefillsStaminaForCoinsAndOpensTheShops()
 	{
-		string d = Seed("dbSta=40", "!dbCoin=10");
-		string o = Park("click btnMenu\nclick btnAddSta\nclick btnYes\nshow txQuestion\nclick btnOk\n" +
+		string d = HostRun.Seed("dbSta=40", "!dbCoin=10");
+		string o = HostRun.Park("click btnMenu\nclick btnAddSta\nclick btnYes\nshow txQuestion\nclick btnOk\n" +
 			"click btnAddCoin\nshow goXtoCoin\nclick btnCoin500\nclick btnCoinBack\n" +
 			"click btnAddSta\nshow txQuestion\nclick btnYes\nshow txQuestion\nshow txSta\nshow txCoin\nclick btnOk\n" +
 			"click btnAddSta\nshow txQuestion\nclick btnOk\nclick btnAddX\nshow Dialog/goX\nclick btnXBack\n" +
@@ -84,14 +64,14 @@ public class ParkMenuJobs
 		Assert.Contains("You exceeds the specified number by 1 characters.", o);
 		Assert.Contains("txQuestion: active=true text=It cannot be used except alphanumeric or . - _ characters", o);
 		Assert.Contains("txName: active=true text=Rider.one-2_abcdefghij01234567", o);	// 30 characters
-		Assert.Contains("txName: active=true text=Rider.one-2_abcdefghij01234567", Park("click btnMenu\nshow txName", d));
+		Assert.Contains("txName: active=true text=Rider.one-2_abcdefghij01234567", HostRun.Park("click btnMenu\nshow txName", d));
 	}
 
 	[Fact] // Job 10
 	public void ShopButtonsPayOutAndVideosPayAfterTheAd()
 	{
 		// X shop first: the 100 and 3000 coin buttons name an X price that the game never takes (left as is).
-		string o = Park("click btnMenu\nclick btnAddX\nclick btnX10\nshow txQuestion\nclick btnYes\nshow txX\nclick btnX50\nclick btnYes\nshow txX\n" +
+		string o = HostRun.Park("click btnMenu\nclick btnAddX\nclick btnX10\nshow txQuestion\nclick btnYes\nshow txX\nclick btnX50\nclick btnYes\nshow txX\n" +
 			"click btnX100\nclick btnYes\nshow txX\nclick btnX300\nshow txQuestion\nclick btnYes\nshow txX\nclick btnXBack\nshow Dialog/goX\n" +
 			"click btnAddCoin\nclick btnCoin100\nshow txQuestion\nclick btnYes\nshow txCoin\nclick btnCoin500\nshow txCoin\n" +
 			"click btnCoin1000\nshow txCoin\nclick btnCoin3000\nclick btnYes\nshow txCoin\nclick btnCoinBack\nshow goXtoCoin");
@@ -110,8 +90,8 @@ public class ParkMenuJobs
 	[Fact] // Job 11
 	public void ExBuysStaminaCoinsAndXOrRefuses()
 	{
-		string o = Park("click btnMenu\nclick btnEx\nshow Ex/txEx\nclick btnExSta\nshow txSta\nclick btnExSta\nshow txQuestion\nclick btnOk\n" +
-			"click btnExCoin\nshow txCoin\nclick btnExX\nshow txX\nclick btnExX\nshow txQuestion", Seed("dbSta=50", "!dbEx=750"));
+		string o = HostRun.Park("click btnMenu\nclick btnEx\nshow Ex/txEx\nclick btnExSta\nshow txSta\nclick btnExSta\nshow txQuestion\nclick btnOk\n" +
+			"click btnExCoin\nshow txCoin\nclick btnExX\nshow txX\nclick btnExX\nshow txQuestion", HostRun.Seed("dbSta=50", "!dbEx=750"));
 		Assert.Contains("Ex/txEx: active=true text=750 EX", o);
 		Assert.Contains("txSta: active=true text=100 / 100", o);
 		Assert.Contains("txQuestion: active=true text=活力是满的.", o);
@@ -124,7 +104,7 @@ public class ParkMenuJobs
 	public void SettingsSwitchByDragAreKeptOnBackAndBotsComeAndGo()
 	{
 		string d = HostRun.NewDataDir();
-		string o = Park("click btnMenu\nshow skater(Clone)\nclick btnSetting\ndown btnLangEn\nup btnLangEn 100 0\ndown btnSoundOn\nup btnSoundOn 100 0\n" +
+		string o = HostRun.Park("click btnMenu\nshow skater(Clone)\nclick btnSetting\ndown btnLangEn\nup btnLangEn 100 0\ndown btnSoundOn\nup btnSoundOn 100 0\n" +
 			"down btnBotOn\nup btnBotOn 100 0\nclick btnPolicy\nshow goTxPolicyJa\nshow goTxPolicyEn\nclick btnBack\nshow goPolicy\nshow Setting\n" +
 			"click btnBack\nshow Setting\nshow skater(Clone)", d);
 		Assert.Contains("error: ambiguous: skater(Clone) (4 found)", o);	// the player and three bots
@@ -138,7 +118,7 @@ public class ParkMenuJobs
 		string prefs = File.ReadAllText(Path.Combine(d, "PlayerPrefs.txt"));
 		Assert.Contains("[\"Sound\",\"s\",\"False\"]", prefs);
 
-		string b = Park("click btnMenu\nshow skater(Clone)\nclick btnClass\nshow txQuestion\nclick btnOk\n" +
+		string b = HostRun.Park("click btnMenu\nshow skater(Clone)\nclick btnClass\nshow txQuestion\nclick btnOk\n" +
 			"click btnSetting\ndown btnBotOff\nup btnBotOff -100 0\nclick btnBack\nshow skater(Clone)", d);
 		Assert.Contains("skater(Clone): active=true", b);
 		Assert.Contains("現在のあなたの評価です", b);
@@ -148,7 +128,7 @@ public class ParkMenuJobs
 	[Fact] // Job 17
 	public void VisitorsShowCountAndClosedParkInTheChosenLanguage()
 	{
-		string o = Park("click btnMenu\nclick btnVisitor\nscreen\nclick btnBack\nclick btnSetting\ndown btnLangEn\nup btnLangEn 100 0\n" +
+		string o = HostRun.Park("click btnMenu\nclick btnVisitor\nscreen\nclick btnBack\nclick btnSetting\ndown btnLangEn\nup btnLangEn 100 0\n" +
 			"click btnBack\nclick btnVisitor\nshow txCloseA\nshow txVisitorNum");
 		Assert.Contains("ui Canvas/Park/Visitor/txVisitorNum: 0", o);
 		Assert.Contains("ui Canvas/Park/Visitor/goClose/txCloseA: Let's release the park", o);
@@ -163,7 +143,7 @@ public class ParkMenuRules
 	[Fact] // Job 6: the award ten stamina points bring is the new points plus the new score / 1000 since the last award
 	public void ExAwardCountsOnlyWhatIsNewSinceTheLastAward()
 	{
-		ParkMenuJobs.Seed();
+		HostRun.Seed();
 		typeof(DB).GetField("inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		var db = DB.instance;
 		Assert.Equal(3, db.AddEx(1, 2500f));

@@ -10,9 +10,8 @@ using Engine = StandIn.Engine;
 // Job tests of the park scene's skating: park start, skating, grinding, run and coffin, warp pads, bots.
 public class ParkSkateTests
 {
-	// Bots off in the settings (a bot riding into the skater stops it), then the opening trick show (every owned trick
-	// at once) lands after ~9 s.
-	const string Start = "click btnMenu\nclick btnSetting\ndown btnBotOff\nup btnBotOff 0 0\nclick Park/btnBack\nclick btnGoMy\nwait 10\n";
+	// Bots off in the settings (a bot riding into the skater stops it), then back to skating.
+	const string Start = "click btnMenu\nclick btnSetting\ndown btnBotOff\nup btnBotOff 0 0\nclick Park/btnBack\nclick btnGoMy\nwait 1\n";
 	const string Yes = "click Tips/TipsPan/Yes\nframes 5\n";
 
 	// A data folder with a park file: "empty", or twelve flat bars (36) sunk to floor level as spokes from 3 to 11 m
