@@ -15,22 +15,16 @@ public class ParkSkateTests
 	const string Yes = "click Tips/TipsPan/Yes\nframes 5\n";
 
 	// A data folder with a park file: "empty", or twelve flat bars (36) sunk to floor level as spokes from 3 to 11 m
-	// around the origin ("rails": standing on the floor); "warp" puts them around (0, 150) and a warp pad pair at the
-	// origin and at (0, 150). The skater starts facing the origin, so riding straight on meets a spoke along its line.
+	// around the origin ("rails": standing on the floor). The skater starts facing the origin, so riding straight on meets a spoke along its line.
 	static string Park(string kind)
 	{
 		string dir = HostRun.NewDataDir();
 		var p = new List<string>();
 		Func<int, string, int, string, string> piece = (id, pos, yaw, sca) =>
 			"{\"a\":" + id + ",\"b\":" + p.Count + ",\"c\":\"" + pos + "\",\"d\":\"0," + yaw + ",0\",\"e\":\"" + sca + "\",\"f\":-1,\"g\":-1,\"h\":-1,\"i\":-1}";
-		int cz = kind == "warp" ? 150 : 0;
-		if (kind == "warp") {
-			p.Add(piece(59, "0,0,0", 0, "2,1,2"));
-			p.Add(piece(59, "0,0,150", 0, "1,1,1"));
-		}
 		double y = kind == "rails" ? 0 : -0.4;
 		for (int k = 0; kind != "empty" && k < 12; k++)
-			p.Add(piece(36, FormattableString.Invariant($"{7 * Math.Sin(k * Math.PI / 6):0.###},{y},{cz + 7 * Math.Cos(k * Math.PI / 6):0.###}"), k * 30, "3,1,2"));
+			p.Add(piece(36, FormattableString.Invariant($"{7 * Math.Sin(k * Math.PI / 6):0.###},{y},{7 * Math.Cos(k * Math.PI / 6):0.###}"), k * 30, "3,1,2"));
 		File.WriteAllText(Path.Combine(dir, "park.json"), "{\"idmg\":2,\"parkInfo\":[" + string.Join(",", p) + "]}");
 		return dir;
 	}
@@ -106,9 +100,32 @@ public class ParkSkateTests
 	[Fact]
 	public void WarpPadSendsTheSkaterToItsTwin()
 	{
-		// Heading for the pad at the origin; only its twin has rails near it.
-		var s = Screens(HostRun.Run("SoloPark", Start + "stick Vertical 1\nwait 2\nstick Vertical 0\nwait 11\nscreen\n", Park("warp")));
-		Assert.Matches(@"txTrick:  \+ \d+   50-50", s[0]);
+		// Through the editor: ADD the pad (it comes with its twin), drag it 28 m along x by its move handle, SAVE; back on
+		// the board, ride into the twin and come out at the pad.
+		string dir = Park("empty");
+		InPark(dir, false, () => {
+			var run = Assembly.Load("Player").GetType("Program").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
+			foreach (string c in ("click btnMenu\nclick btnEditPark\nclick btnAdd\nclick thm59\nclick btnUnlockYes\nclick btnAddPopYes\n" +
+				"click btnMove\nmouse down 1126 335\nmouse move 1600 335\nmouse up 1600 335\nclick btnReserve\nclick btnOk\n" +
+				"key Escape\nkey Escape\nclick Park/btnBack\nclick btnGoMy").Split('\n'))
+				run.Invoke(null, new object[] { c });
+			var pads = Engine.SceneObjects().Where(g => g.GetComponent<WarpCol>() != null).Select(g => g.transform.position).OrderBy(p => p.x).ToList();
+			var sk = DB.instance.Skaters.First(b => !b.IsAi);
+			sk.transform.position = pads[0] + new UnityEngine.Vector3(0, 1, -10);
+			sk.yy = 0;
+			Engine.SetAxis("Vertical", 1);
+			float nearest = float.MaxValue;
+			for (int f = 0; f < 200; f++) {
+				Engine.Step();
+				nearest = Math.Min(nearest, UnityEngine.Vector3.Distance(sk.transform.position, pads[1]));
+			}
+			Assert.InRange(pads[1].x - pads[0].x, 25f, 30f);
+			Assert.InRange(nearest, 0f, 3f);
+		});
+		// the saved park holds both pads at their two places
+		string json = File.ReadAllText(Path.Combine(dir, "park.json"));
+		Assert.Matches("\"a\":59,\"b\":\\d+,\"c\":\"0,0,", json);
+		Assert.Matches("\"a\":59,\"b\":\\d+,\"c\":\"27\\.7", json);
 	}
 
 	// Loads the host's SoloPark over a data folder in this process (the host's classes are internal: by reflection).

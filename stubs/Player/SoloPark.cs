@@ -371,8 +371,8 @@ static class SoloPark
 
 		var add = Ui("AddBoard", e, 0, 0, false);
 		Text("txCoinHeaderNum", Button("btnCoinHeader", add, "+COIN", null, 600, 450).gameObject);
-		var thms = new Button[59];
-		for (int i = 0; i < 59; i++) {
+		var thms = new Button[60];
+		for (int i = 0; i < 60; i++) {
 			int id = i >= 45 && i <= 55 ? 500 + i - 45 : i == 58 ? 511 : i;
 			thms[i] = Button("thm" + i, add, null, null, -800 + i % 10 * 160, 350 - i / 10 * 140);
 			thms[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("Texture/thm/thm" + id.ToString("000"));
