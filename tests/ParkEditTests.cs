@@ -22,7 +22,7 @@ public class ParkEditTests
 	public void EditSkaterChangesEachPartBuysWithXAndKeepsTheWear()
 	{
 		string d = HostRun.NewDataDir(), wear = "1,6,7,1,3,3,3,2,3,1,4,0,5,0,0,1,0";
-		Func<string> saved = () => Regex.Matches(File.ReadAllText(Path.Combine(d, "PlayerPrefs.txt")), "dbWear\",\"s\",\"([^\"]*)").Last().Groups[1].Value;
+		Func<string, string> saved = dir => Regex.Matches(File.ReadAllText(Path.Combine(dir, "PlayerPrefs.txt")), "dbWear\",\"s\",\"([^\"]*)").Last().Groups[1].Value;
 		string a = HostRun.Park("wait 1\nclick btnMenu\nclick btnEditSkater\nclick btnPersons\nclick tex1\nclick color2\nclick btnBack\n"
 			+ "click btnHeads\nclick tex6\nclick color3\nclick type1\nclick btnBack\nclick btnTops\nclick tex7\nclick color4\nclick btnBack\n"
 			+ "click btnPants\nclick tex3\nclick color5\nclick btnBack\nclick btnShoes\nclick tex3\nclick btnBack\nclick btnDecks\nclick tex3\nscreen\n"
@@ -33,8 +33,9 @@ public class ParkEditTests
 		Assert.Contains("txQuestion: active=true text=确定要购买嘛 ?", a);
 		Assert.Contains("Capture Face", a);
 		Assert.Contains("txX: active=true text=45", a);
-		Assert.True(File.Exists(Path.Combine(d, "face.png")));
-		Assert.Equal(wear, saved());
+		byte[] png = File.ReadAllBytes(Path.Combine(d, "face.png"));	// a PNG of the size the face capture asks for
+		Assert.Equal(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 1, 0, 0, 0, 1, 0 }, png.Take(24));
+		Assert.Equal(wear, saved(d));
 
 		// Restarted: the woman with the bought cap; more than the 45 X left is refused; leaving unpaid puts the wear back.
 		string b = HostRun.Park("wait 1\nclick btnMenu\nclick btnEditSkater\nclick btnHeads\nshow goListTexHeadsWomen\nshow goWakuBtnsType\n"
@@ -48,7 +49,12 @@ public class ParkEditTests
 		Assert.Contains("txQuestion: active=true text=这里有未解锁的道具", b);
 		Assert.Contains("btnEditSkater: active=true", b);
 		Assert.DoesNotContain("Capture Face", b);
-		Assert.Equal(wear, saved());
+		Assert.Equal(wear, saved(d));
+
+		// The woman starts in her own wear, head 4 (a tap on it changes nothing), tops 1, pants 1.
+		string w = HostRun.NewDataDir();
+		HostRun.Park("wait 1\nclick btnMenu\nclick btnEditSkater\nclick btnPersons\nclick tex1\nclick btnBack\nclick btnHeads\nclick tex4\nclick btnBack\nclick btnBack\nwait 1", w);
+		Assert.StartsWith("1,4,1,1,1,", saved(w));
 	}
 
 	[Fact] // Job 14
@@ -92,7 +98,7 @@ public class ParkEditTests
 	{
 		string o = HostRun.Park("wait 41\nscreen\nwait 2\nshow mTimeText\nclick btnCloseTip2\nshow mTimeText\nwait 20\nscreen\n"
 			+ "click btnCloseTip3\nwait 20\nscreen\nclick Tips/TipsPan/Yes\nwait 10\nscreen\nclick btnWatchAd\nwait 2\nshow mTimeText\n"
-			+ "wait 90\nclick btnGoBack", HostRun.Seed("Bot=False"));
+			+ "wait 90\nclick btnGoBack\nclick Start\nwait 41\nshow mTimeText\nshow TipsPan2", HostRun.Seed("Bot=False"));
 		string[] s = o.Split("audio: ");
 		Assert.Contains("TipsPan2/txTip: Tip: hold the ollie", s[0]);
 		Assert.Contains("mTimeText: 00:50", s[0]);
@@ -103,7 +109,8 @@ public class ParkEditTests
 		Assert.Contains("TimePan/txTimeUp: TIME UP", s[3]);
 		Assert.Contains("mTimeText: 00:00", s[3]);
 		Assert.Contains("android: TimeVideo\nmTimeText: active=true text=01:29", s[4]);
-		Assert.EndsWith("GoBack\nandroid: ChaPing\nscene: Splash\n", s[4]);
+		Assert.Contains("GoBack\nandroid: ChaPing\nscene: Splash\nscene: SoloPark\n", s[4]);
+		Assert.EndsWith("mTimeText: active=true text=00:50\nTipsPan2: active=true text=Tip: hold the ollie button to crouch, let go to jump.\n", s[4]);	// Start again: a new clock
 	}
 
 	[Fact] // Job 20

@@ -106,14 +106,15 @@ public class ParkMenuJobs
 		string d = HostRun.NewDataDir();
 		string o = HostRun.Park("click btnMenu\nshow skater(Clone)\nclick btnSetting\ndown btnLangEn\nup btnLangEn 100 0\ndown btnSoundOn\nup btnSoundOn 100 0\n" +
 			"down btnBotOn\nup btnBotOn 100 0\nclick btnPolicy\nshow goTxPolicyJa\nshow goTxPolicyEn\nclick btnBack\nshow goPolicy\nshow Setting\n" +
-			"click btnBack\nshow Setting\nshow skater(Clone)", d);
+			"click btnBack\nshow Setting\nclick btnSetting\nclick btnBack\nclick btnSetting\nclick btnPolicy\nclick btnPolicyDetail\nclick btnBack\nclick btnBack\n" +
+			"show skater(Clone)", d);
 		Assert.Contains("error: ambiguous: skater(Clone) (4 found)", o);	// the player and three bots
-		Assert.Contains("\nFalse\n", o);	// sound off
 		Assert.Contains("goTxPolicyJa: active=true", o);
 		Assert.Contains("goTxPolicyEn: active=false", o);
 		Assert.Contains("goPolicy: active=false", o);
 		Assert.Contains("Setting: active=true", o);
 		Assert.Contains("Setting: active=false", o);
+		Assert.Single(Regex.Matches(o, "open url:"));	// opened three times, one DETAIL tap opens the page once
 		Assert.EndsWith("skater(Clone): active=true text=\n", o);	// the player alone
 		string prefs = File.ReadAllText(Path.Combine(d, "PlayerPrefs.txt"));
 		Assert.Contains("[\"Sound\",\"s\",\"False\"]", prefs);

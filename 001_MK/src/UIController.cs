@@ -84,6 +84,7 @@ public class UIController : MonoBehaviour
         uiHeader.Init();
         uiEditTrick.Init();
         uiEditPark.Init();
+        uiSetting.SetInfo();
         OpenSkate();
     }
     void TimeCount()
@@ -99,6 +100,7 @@ public class UIController : MonoBehaviour
     public void GoBack()
     {
         Debug.Log("GoBack");
+        mTime = 90.0f;
         TimePan.SetActive(false);
         Time.timeScale = 1;
         mTimeText.gameObject.SetActive(false);

@@ -177,7 +177,6 @@ public class UIMainMenu : MonoBehaviour
     {
         goMainBtns.SetActive(false);
         uiController.uiSetting.gameObject.SetActive(true);
-        uiController.uiSetting.SetInfo();
 
         using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))

@@ -145,6 +145,7 @@ static class Prefabs
 			Kit.Set(av, "skaterTr", root.transform);
 			Kit.Set(av, "skedi", se);
 			if (s == 0) se.avater = av;
+			else { av.numCurrentTexHeads = 4; av.numCurrentTexPants = 1; }	// the woman starts in head 4, tops 1, pants 1
 		}
 		Kit.Set(se, "goPerson", person);
 		Kit.Set(se, "defHeads", Wear("head_m2", "hair", 2, root.transform));

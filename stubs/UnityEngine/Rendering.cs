@@ -32,7 +32,11 @@ namespace UnityEngine
 		public int pixelHeight => Screen.height;
 		public float aspect => (float)pixelWidth / pixelHeight;
 
-		public void Render() { }
+		/// <summary>Nothing is drawn: the target texture is cleared to the background.</summary>
+		public void Render()
+		{
+			if ((object)targetTexture != null) Array.Fill(targetTexture.pixels, backgroundColor);
+		}
 
 		/// <summary>A ray from the near plane through a screen point (pixels, origin bottom left).</summary>
 		public Ray ScreenPointToRay(Vector3 pos)
