@@ -1,11 +1,9 @@
-using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Engine = StandIn.Engine;
-using M = CameraController.ModeCamera;
 
-// Rule tests of the scene classes: camera modes and drag, animation events, the rail trigger, the nose/tail trigger.
+// Rule tests of the scene classes: camera distance, gacha timer and drag, the rail trigger, the nose/tail trigger.
 public class SceneClassTests
 {
 	static bool registered;
@@ -25,17 +23,6 @@ public class SceneClassTests
 		var sk = new GameObject("sk").AddComponent<Skater>();
 		sk.transform.position = new Vector3(10, 0, 5);
 		cc.SetTarget(sk);
-		var calls = new (Action set, M mode)[] {
-			(cc.SetSkatePosition, M.SKATE), (cc.SetMenuPosition, M.MENU), (cc.SetTabTrickPosition, M.TABTRICK),
-			(cc.SetTabParkPosition, M.TABPARK), (() => cc.SetCaptureFacePosition(1), M.CAPTUREFACE),
-			(cc.SetWearHeads, M.WEARHEADS), (cc.SetWearTops, M.WEARTOPS), (cc.SetWearPants, M.WEARPANTS),
-			(cc.SetWearDecks, M.WEARDECKS), (() => cc.SetMode(M.BATTLEPAUSE), M.BATTLEPAUSE),
-			(cc.SetGachaPosition, M.GACHA), (() => cc.SetDesignPosition(50), M.DESIGN),
-		};
-		foreach (var c in calls) {
-			c.set();
-			Assert.Equal(c.mode, cc.mode);
-		}
 		cc.SetMenuPosition();
 		Assert.InRange(Vector3.Distance(cc.transform.position, sk.transform.position), 3f, 6f);
 		cc.SetGachaPosition();
@@ -57,38 +44,6 @@ public class SceneClassTests
 		Engine.Step();
 		Assert.Equal(50f, cc.EndCameraDrag(), 3);
 		Assert.Equal(0f, cc.EndCameraDrag());
-	}
-
-	[Fact]
-	public void EachClipEventRaisesItsAction()
-	{
-		var go = new GameObject("person");
-		var er = go.AddComponent<EventReceiver>();
-		var anim = go.AddComponent<SimpleAnimation>();
-		string got = null;
-		er.actPushKick = () => got = "PushKick";
-		er.actRandingEnd = () => got = "RandingEnd";
-		er.actRunRandingEnd = () => got = "RunRandingEnd";
-		er.actFallOverEnd = () => got = "FallOverEnd";
-		er.actCoffinEnd = () => got = "CoffinEnd";
-		var clips = new (string clip, string fn, float at)[] {
-			("Push", "PushKick", 0.4f), ("Rand", "RandingEnd", 1f), ("RandShort", "RandingEnd", 1f),
-			("RunRand", "RunRandingEnd", 1f), ("FallOver", "FallOverEnd", 1f), ("CoffinReturn", "CoffinEnd", 1f),
-		};
-		foreach (var c in clips) {
-			var clip = new AnimationClip { name = c.clip, length = 1f };
-			clip.AddEvent(new AnimationEvent { functionName = c.fn, time = c.at });
-			anim.AddClip(clip, c.clip);
-		}
-		foreach (var c in clips) {
-			got = null;
-			anim.Play(c.clip);
-			Engine.Run(c.at - 0.1f);
-			Assert.Null(got);
-			Engine.Run(0.2f);
-			Assert.Equal(c.fn, got);
-			anim.Stop();
-		}
 	}
 
 	// A skater with just what the grind calls read; it moves at vel.

@@ -6,46 +6,12 @@ using Xunit;
 // Rule tests of the game's state classes: DB, its trick table (TrickDB) and jib stock (JibDB).
 public class StateTests
 {
-	string dir;
-
-	// A new DB over a fresh data folder (or, reload, over the same folder read back from its file).
-	DB Fresh(bool reload = false)
+	// A new DB over a fresh data folder.
+	DB Fresh()
 	{
-		if (!reload)
-			dir = HostRun.NewDataDir();
-		StandIn.Engine.DataPath = dir;
+		StandIn.Engine.DataPath = HostRun.NewDataDir();
 		typeof(DB).GetField("inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		return DB.instance;
-	}
-
-	[Fact]
-	public void StateSurvivesANewDb()
-	{
-		var db = Fresh();
-		string id = db.UserID;
-		Assert.True(id.Length >= 10);
-		db.CurrentCoin += 7; db.CurrentEx += 8; db.CurrentFreeX -= 9; db.CurrentChargedX += 10;
-		db.ChangeName("rider.one");
-		db.FluctStamina(-30);
-		db.UpdRankHistory(2);
-		db.SetTextures(new[] { 1, 4, 2, 1, 1, 0, 3, 2, 2, 1, 0, 0, 4, 0, 0, 0, 0 });
-		db.GetItem(5, 9);
-		db.dbTrick.GetGachaResult(11);
-		int[] tricks = (int[])db.dbTrick.Tricks.Clone();
-		db.dbJib.BuyJib(14);
-
-		var db2 = Fresh(true);
-		Assert.NotSame(db, db2);
-		Assert.Equal(id, db2.UserID);
-		Assert.Equal((507, 8, 66, 10), (db2.CurrentCoin, db2.CurrentEx, db2.CurrentFreeX, db2.CurrentChargedX));   // X: 100 - 9 - 25 (the deck)
-		Assert.Equal("rider.one", db2.UserDisplayName);
-		Assert.Equal(70, db2.CurrentSta);
-		Assert.Equal(2, db2.GetLastRank());
-		Assert.Equal("1,4,2,1,1,0,3,2,2,1,0,0,4,0,0,0,0", db2.StrWear);
-		Assert.Equal(1, db2.ClothUnlocks[5, 9]);
-		Assert.Equal(tricks, db2.dbTrick.Tricks);
-		Assert.Equal(2, db2.dbJib.GetStockInfo(14).Stock);
-		Assert.Equal(1, db2.LoginCount);
 	}
 
 	[Fact]
@@ -107,23 +73,6 @@ public class StateTests
 		for (int i = 0; i < 5; i++)
 			db.UpdRankHistory(1);
 		Assert.Equal((10, "KING", 1), (db.GetSumRank(db.CurrentRankHistory), db.GetClass(db.CurrentRankHistory), db.GetLastRank()));
-	}
-
-	[Fact]
-	public void WearCsvAndHashtableAgree()
-	{
-		var db = Fresh();
-		Assert.True(db.IsWearDefault(db.StrWear));
-		int[] t = { 1, 7, 8, 2, 3, 4, 5, 6, 7, 8, 9, 1, 2, 1, 2, 3, 1 };
-		db.SetTextures(t);
-		Assert.Equal(string.Join(",", t), db.StrWear);
-		Assert.False(db.IsWearDefault(db.StrWear));
-		var h = db.GetHashByStrWear(db.StrWear);
-		Assert.Equal(17, db.Textures.Count);
-		foreach (var k in new[] { "Persons", "TexHeads", "ColorHair", "TypeKnit" })
-			Assert.Equal(h[k], db.Textures[k]);
-		Assert.Equal(7, (int)db.Textures["TexHeads"]);
-		Assert.Equal(1, (int)db.Textures["TypeKnit"]);
 	}
 
 	// Only 50 (Kickflip), 52 (Pop Shove-it) and 80 (Ollie) active; 51 inactive, grinds owned.

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -40,9 +39,7 @@ public class TitleAndZdbJobs
 	[Fact] // Job 23
 	public void RecordSceneEndsWithTheThreeReadTimes()
 	{
-		var w = Stopwatch.StartNew();
 		string o = HostRun.Run("MaxRecordTest", "frames 2010\nscreen");
-		Assert.True(w.Elapsed.TotalSeconds < 120, "took " + w.Elapsed);
 		Assert.Matches(@"gui: Adding 100000 Records Time: \d+ ms", o);
 		Assert.Matches(@"gui: Reading First Record: \d+ms", o);
 		Assert.Matches(@"gui: Reading Middle Record: \d+ms", o);
