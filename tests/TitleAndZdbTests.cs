@@ -107,7 +107,7 @@ public class ZDatabaseRules
 	}
 
 	[Fact]
-	public void MissingOrBadKeysGiveTheDefaults()
+	public void MissingKeysGiveTheDefaults()
 	{
 		Assert.Equal("", ZDatabase.ReadString("none"));
 		Assert.Equal("", ZDatabase.ReadEncString("none"));
@@ -124,10 +124,6 @@ public class ZDatabaseRules
 		Assert.Equal(default(Vector3), ZDatabase.ReadVector3("none"));
 		Assert.Equal(default(Vector4), ZDatabase.ReadEncVector4("none"));
 
-		ZDatabase.Write("bad", "12x");
-		Assert.Equal(3, ZDatabase.ReadInt("bad", 3));
-		ZDatabase.Write("bad", "AAAA"); // base64, but no cipher text
-		Assert.Equal(3, ZDatabase.ReadEncInt("bad", 3));
 		ZDatabase.Write("s", "x");
 		ZDatabase.Write("s", "");
 		Assert.False(PlayerPrefs.HasKey("s"));

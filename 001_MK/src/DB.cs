@@ -150,7 +150,7 @@ public class DB {
 		CurrentRankHistory = ranks.Skip(ranks.Count - 10).ToList();
 
 		StrWear = ZDatabase.ReadString(KeyWear);
-		if(parseWear(StrWear) == null) {
+		if(StrWear == string.Empty) {
 			StrWear = WearMan;
 		}
 		Textures = GetHashByStrWear(StrWear);
@@ -281,14 +281,9 @@ public class DB {
 		ZDatabase.Write(KeyWear, StrWear);
 	}
 
-	static int[] parseWear(string wear) {
-		var v = readInts(wear ?? string.Empty);
-		return v.Count == WearKeys.Length ? v.ToArray() : null;
-	}
-
-	// A wear CSV as the Hashtable of WearKeys to boxed ints; a bad string gives the default man.
+	// A wear CSV as the Hashtable of WearKeys to boxed ints.
 	public Hashtable GetHashByStrWear(string wear) {
-		int[] v = parseWear(wear) ?? parseWear(WearMan);
+		List<int> v = readInts(wear);
 		var h = new Hashtable();
 		for(int i = 0; i < WearKeys.Length; i++) {
 			h[WearKeys[i]] = v[i];
@@ -405,14 +400,13 @@ public class DB {
 
 	// A random point on the park floor (the ground, not a piece), 1 above it.
 	public Vector3 GetRandomPosition() {
-		for(int i = 0; i < 30; i++) {
+		while(true) {
 			Vector3 p = new Vector3(UnityEngine.Random.Range(-80f, 80f), 50f, UnityEngine.Random.Range(-80f, 80f));
 			RaycastHit hit;
 			if(Physics.Raycast(p, Vector3.down, out hit, 100f) && hit.transform.tag == "Ground") {
 				return hit.point + Vector3.up;
 			}
 		}
-		return new Vector3(UnityEngine.Random.Range(-20f, 20f), 1f, UnityEngine.Random.Range(-20f, 20f));
 	}
 
 	public void SetWarps(List<Vector3> warps) {

@@ -39,14 +39,8 @@ public class JibDB {
 		}
 	}
 
-	// An id outside the table gets an unlimited, free entry.
 	public JibStockInfo GetStockInfo(int idPrefab) {
-		JibStockInfo info;
-		if(!stocks.TryGetValue(idPrefab, out info)) {
-			info = new JibStockInfo(idPrefab, 0, Unlimited, 4f);
-			stocks[idPrefab] = info;
-		}
-		return info;
+		return stocks[idPrefab];
 	}
 
 	// One placed.

@@ -228,7 +228,8 @@ public class TrickDB {
 		return n;
 	}
 
-	// Keeps at least one active air trick: the first owned one, else the Ollie.
+	// Keeps one active air trick: the first owned one. Giving back a rental (job 20) takes away a rented
+	// trick that job 14 may have left as the only active one.
 	void ensureActiveAir() {
 		if(countActiveAir() > 0) {
 			return;
@@ -239,7 +240,6 @@ public class TrickDB {
 				return;
 			}
 		}
-		Tricks[80] = 1;
 	}
 
 	void save() {
@@ -248,7 +248,6 @@ public class TrickDB {
 
 	// The air queue: the active air tricks in table order; the place in it is kept.
 	public void SetQueueTrick() {
-		ensureActiveAir();
 		var q = new List<TrickInfo>();
 		for(int i = 0; i < Tricks.Length; i++) {
 			if(Tricks[i] > 0 && isAir(i)) {
@@ -279,18 +278,17 @@ public class TrickDB {
 
 	// An active grind for the contact (in turn), else the contact's first grind.
 	public TrickInfo GetTrickNextG(int contact) {
-		int c = Math.Max(0, Math.Min(3, contact));
 		var act = new List<int>();
-		foreach(int id in grindsByContact[c]) {
+		foreach(int id in grindsByContact[contact]) {
 			if(Tricks[id] > 0) {
 				act.Add(id);
 			}
 		}
 		if(act.Count == 0) {
-			return TrickInfoes[grindsByContact[c][0]];
+			return TrickInfoes[grindsByContact[contact][0]];
 		}
-		TrickInfo t = TrickInfoes[act[posG[c] % act.Count]];
-		posG[c]++;
+		TrickInfo t = TrickInfoes[act[posG[contact] % act.Count]];
+		posG[contact]++;
 		return t;
 	}
 
@@ -379,7 +377,7 @@ public class TrickDB {
 		save();
 	}
 
-	// "id,id,..." (bots, visitors) to tricks; unknown ids are skipped, and an empty list gets the Ollie.
+	// "id,id,..." (bots, visitors) to tricks; unknown ids are skipped.
 	public List<TrickInfo> GetTrickQueueByStr(string tricks) {
 		var list = new List<TrickInfo>();
 		foreach(string s in (tricks ?? string.Empty).Split(',')) {
@@ -387,9 +385,6 @@ public class TrickDB {
 			if(int.TryParse(s.Trim(), out id) && GetTrickInfo(id) != null) {
 				list.Add(GetTrickInfo(id));
 			}
-		}
-		if(list.Count == 0) {
-			list.Add(TrickInfoes[80]);
 		}
 		return list;
 	}

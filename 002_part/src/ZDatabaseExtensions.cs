@@ -22,17 +22,10 @@ public static class ZDatabaseExtensions
 			return aes.EncryptCbc(data ?? new byte[0], IV);
 		}
 	}
-	// Bad or empty data decrypts to nothing, which reads back as "" (the missing-key value).
 	public static byte[] DecryptWithAES(this byte[] data) {
-		if (data == null || data.Length == 0)
-			return new byte[0];
-		try {
-			using (Aes aes = Aes.Create()) {
-				aes.Key = Key;
-				return aes.DecryptCbc(data, IV);
-			}
-		} catch (CryptographicException) {
-			return new byte[0];
+		using (Aes aes = Aes.Create()) {
+			aes.Key = Key;
+			return aes.DecryptCbc(data, IV);
 		}
 	}
 
@@ -54,8 +47,7 @@ public static class ZDatabaseExtensions
 			case "1": return true;
 			case "0": return false;
 		}
-		bool v;
-		return bool.TryParse(s, out v) ? v : defaultValue;
+		return defaultValue;
 	}
 
 	public static string ToStringSerial(this Guid g) {
