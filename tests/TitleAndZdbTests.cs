@@ -51,7 +51,6 @@ public class ZDatabaseRules
 {
 	public ZDatabaseRules()
 	{
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		StandIn.Engine.DataPath = HostRun.NewDataDir();
 		ZDatabase.RemoveAllFields();
 	}
@@ -127,6 +126,27 @@ public class ZDatabaseRules
 		ZDatabase.Write("s", "x");
 		ZDatabase.Write("s", "");
 		Assert.False(PlayerPrefs.HasKey("s"));
+	}
+
+	[Fact]
+	public void NumbersReadBackUnderADecimalCommaCulture()
+	{
+		var was = CultureInfo.CurrentCulture;
+		try {
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			var v = new Vector3(1.5f, -2.25f, 30);
+			ZDatabase.Write("f", 12345.67f);
+			ZDatabase.WriteEnc("fe", 76543.21f);
+			ZDatabase.Write("v3", v);
+			ZDatabase.WriteEnc("v3e", v);
+			Assert.Equal("12345,67", PlayerPrefs.GetString("f"));
+			Assert.Equal(12345.67f, ZDatabase.ReadFloat("f", 0f));
+			Assert.Equal(76543.21f, ZDatabase.ReadEncFloat("fe", 0f));
+			Assert.Equal(v, ZDatabase.ReadVector3("v3"));
+			Assert.Equal(v, ZDatabase.ReadEncVector3("v3e"));
+		} finally {
+			CultureInfo.CurrentCulture = was;
+		}
 	}
 
 	[Fact]

@@ -1,9 +1,9 @@
 using System;
-using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 
-// Helpers ZDatabase calls: UTF-8 text, AES with the store's own key, invariant parsing with defaults.
+// Helpers ZDatabase calls: UTF-8 text, AES with the store's own key, number parsing with defaults
+// (in the current culture, as ZDatabase writes them).
 public static class ZDatabaseExtensions
 {
 	static readonly byte[] Key = Encoding.ASCII.GetBytes("ZDatabase.Store.Key.0123456789AB");
@@ -31,15 +31,15 @@ public static class ZDatabaseExtensions
 
 	public static int ToInt(this string s, int defaultValue) {
 		int v;
-		return int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
+		return int.TryParse(s, out v) ? v : defaultValue;
 	}
 	public static long ToLong(this string s, long defaultValue) {
 		long v;
-		return long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
+		return long.TryParse(s, out v) ? v : defaultValue;
 	}
 	public static float ToFloat(this string s, float defaultValue = 0f) {
 		float v;
-		return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
+		return float.TryParse(s, out v) ? v : defaultValue;
 	}
 	// ZDatabase writes bools as "1" and "0".
 	public static bool ToBool(this string s, bool defaultValue) {
