@@ -22,7 +22,6 @@ namespace UnityEngine
 		internal static readonly List<KeyCode> upLater = new List<KeyCode>();
 		internal static readonly List<(int button, bool? down, Vector3 pos)> mouseQueue = new List<(int, bool?, Vector3)>();
 
-		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool GetMouseButton(int button) => mHeld[button];

@@ -31,12 +31,6 @@ namespace UnityEngine
 		internal bool Live => this != null && enabled && gameObject.activeInHierarchy;
 		internal abstract Shape World();
 
-		public Vector3 ClosestPoint(Vector3 position)
-		{
-			float d = World().Sdf(position, out Vector3 n);
-			return d <= 0f ? position : position - n * d;
-		}
-
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = default;
@@ -305,7 +299,6 @@ namespace UnityEngine
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
-		public void MovePosition(Vector3 position) { transform.position = position; }
 
 		/// <summary>Takes effect at the next physics step; Force: dv = F / mass * step.</summary>
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -332,7 +325,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 		public static float defaultContactOffset { get; set; } = 0.01f;
 

@@ -24,7 +24,6 @@ namespace UnityEngine
 
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture { get; set; }
@@ -46,15 +45,6 @@ namespace UnityEngine
 			Transform t = transform;
 			Vector3 dir = t.rotation * local;
 			return new Ray(t.position + dir * nearClipPlane, dir);
-		}
-
-		/// <summary>Screen pixels, z = depth in front of the camera.</summary>
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Transform t = transform;
-			Vector3 l = Quaternion.Inverse(t.rotation) * (position - t.position);
-			float th = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			return new Vector3((l.x / (l.z * th * aspect) + 1f) * 0.5f * pixelWidth, (l.y / (l.z * th) + 1f) * 0.5f * pixelHeight, l.z);
 		}
 	}
 
@@ -147,12 +137,6 @@ namespace UnityEngine
 	{
 		Vector3[] points = new Vector3[2];
 
-		public int positionCount
-		{
-			get => points.Length;
-			set { Vector3[] p = new Vector3[Math.Max(value, 0)]; Array.Copy(points, p, Math.Min(points.Length, p.Length)); points = p; }
-		}
-		public bool useWorldSpace { get; set; } = true;
 
 		public void SetPosition(int index, Vector3 position)
 		{
@@ -161,7 +145,6 @@ namespace UnityEngine
 			p[index] = position;
 			points = p;
 		}
-		public Vector3 GetPosition(int index) => points[index];
 	}
 
 	public class TextMesh : Component
@@ -175,7 +158,6 @@ namespace UnityEngine
 		[NonSerialized] bool playing;
 
 		public bool isPlaying => playing;
-		public bool isStopped => !playing;
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
 	}
