@@ -28,8 +28,9 @@ public class ParkSkateTests
 			p.Add(piece(59, "0,0,0", 0, "2,1,2"));
 			p.Add(piece(59, "0,0,150", 0, "1,1,1"));
 		}
+		if (kind == "quarter") p.Add(piece(9, "0,0,0", 0, "4,1,1"));	// a quarter pipe 16 m wide, its coping along x at z = 2.5
 		double y = kind == "rails" ? 0 : -0.4;
-		for (int k = 0; kind != "empty" && k < 12; k++)
+		for (int k = 0; kind != "empty" && kind != "quarter" && k < 12; k++)
 			p.Add(piece(36, FormattableString.Invariant($"{7 * Math.Sin(k * Math.PI / 6):0.###},{y},{cz + 7 * Math.Cos(k * Math.PI / 6):0.###}"), k * 30, "3,1,2"));
 		File.WriteAllText(Path.Combine(dir, "park.json"), "{\"idmg\":2,\"parkInfo\":[" + string.Join(",", p) + "]}");
 		return dir;
@@ -85,6 +86,21 @@ public class ParkSkateTests
 		var s = Screens(HostRun.Run("SoloPark", Start + "stick Vertical 1\nwait 2\nstick Vertical 0\nwait 11\nscreen\n" + Yes + "wait 1.5\nscreen\n", Park("spokes")));
 		Assert.Matches(@"txTrick:  \+ \d+   50-50", s[0]);	// straight on the rail: 50-50
 		Assert.Matches(@"txTrick:  x [\d.]+ ", s[1]);		// off the rails (the spoke across the middle too): landed, the bonus
+
+		// A pipe: the start is random, so in process the skater pushes from 17 m off, 45° across the quarter, up its steep
+		// top and along its coping; the landing after it pauses on a tip with the grind's trick still shown.
+		string trick = null;
+		InPark(Park("quarter"), false, () => {
+			var sk = DB.instance.Skaters.First(b => !b.IsAi);
+			sk.transform.position = new UnityEngine.Vector3(-12, 0, -12);
+			sk.yy = 45;
+			Engine.SetAxis("Vertical", 1);
+			Engine.Run(1.5f);
+			Engine.SetAxis("Vertical", 0);
+			Engine.Run(3);
+			trick = Engine.SceneObjects().First(o => o.name == "txTrick").GetComponent<UnityEngine.UI.Text>().text;
+		});
+		Assert.Matches(@"^ \+ \d+   \S", trick);
 	}
 
 	[Fact]

@@ -300,16 +300,22 @@ static class Prefabs
 		Kit.Box(go, new Vector3(0, h / 2, 0), new Vector3(w, h, d));
 	}
 
-	// A ramp rising toward +z: from height 0 at z = top - run to height h at z = top; quarters have a pipe coping on top.
+	// A ramp rising toward +z: from height 0 at z = top - run to height h at z = top; quarters have a pipe coping on top
+	// and end steep, as a quarter's transition does: a 30° bend, then the last 60 % of the height at 60°.
 	static void Ramp(GameObject go, float w, float h, float run, float top, bool pipe, bool touch)
 	{
 		Ren<MeshRenderer>(go, JibMats[2], JibMats[4]);
-		float len = Mathf.Sqrt(h * h + run * run), a = Mathf.Atan2(h, run), t = 0.5f;
-		var n = new Vector3(0, Mathf.Cos(a), -Mathf.Sin(a));
-		var slope = Kit.Obj("slope_a", go.transform, new Vector3(0, h / 2, top - run / 2) - n * (t / 2));
-		slope.tag = "JibChild";
-		slope.transform.localRotation = Quaternion.Euler(-a * Mathf.Rad2Deg, 0, 0);
-		Kit.Box(slope, Vector3.zero, new Vector3(w, t, len));
+		var pts = pipe ? new[] { new Vector2(top - run, 0), new Vector2(top - 0.78f * h, 0.15f * h), new Vector2(top - 0.35f * h, 0.4f * h), new Vector2(top, h) }
+			: new[] { new Vector2(top - run, 0), new Vector2(top, h) };
+		for (int i = 1; i < pts.Length; i++) {			// a slope box under each part, its top face from (z, height) a to b
+			Vector2 a = pts[i - 1], b = pts[i];
+			float ang = Mathf.Atan2(b.y - a.y, b.x - a.x), t = 0.5f;
+			var n = new Vector3(0, Mathf.Cos(ang), -Mathf.Sin(ang));
+			var slope = Kit.Obj(i == 1 ? "slope_a" : "slope_a" + i, go.transform, new Vector3(0, (a.y + b.y) / 2, (a.x + b.x) / 2) - n * (t / 2));
+			slope.tag = "JibChild";
+			slope.transform.localRotation = Quaternion.Euler(-ang * Mathf.Rad2Deg, 0, 0);
+			Kit.Box(slope, Vector3.zero, new Vector3(w, t, (b - a).magnitude));
+		}
 		var back = Kit.Obj("slope_b", go.transform);		// the upright back under the top
 		back.tag = "JibChild";
 		Kit.Box(back, new Vector3(0, h / 2, top + 0.1f), new Vector3(w, h, 0.2f));
@@ -325,7 +331,9 @@ static class Prefabs
 		c.tag = "GrindCollider";
 		c.transform.localRotation = Quaternion.Euler(0, yaw, 0);
 		c.transform.localScale = new Vector3(1, 1, len);
-		Kit.Box(c, new Vector3(0, 0.1f, 0), new Vector3(0.6f, 0.6f, 1), true);
+		// a pipe's trigger hugs the coping: reaching out over the transition, it would be what IsGrind's forward-down ray meets
+		float s = type == Grind.PIPE ? 0.2f : 0.6f;
+		Kit.Box(c, new Vector3(0, type == Grind.PIPE ? 0 : 0.1f, 0), new Vector3(s, s, 1), true);
 		if (solid) Kit.Box(c, new Vector3(0, -0.05f, 0), new Vector3(0.1f, 0.1f, 1));
 		c.AddComponent<RailCol>().grindType = type;
 	}
