@@ -16,7 +16,7 @@ public class ParkEditorTests
 	// Job 16 on an empty park: a new piece appears at the screen centre, selected; the cursors sit 140 px right of it
 	// (colMoveX/colRotX/colScaleX); a drag of 100 px scales, turns and moves it. Then copy, remove, undo, redo; a locked
 	// piece (unlock panel, free the first time, 100 coins the second); save; back twice leaves the editor. Then a
-	// seeded park of 150 pieces, the most a park holds.
+	// seeded park of 150 pieces, the most a park holds. Last, a copy, Escape and save on a piece with its own material.
 	[Fact]
 	public void EditPark_AddSelectDragCopyRemoveUndoRedoBuySaveBack()
 	{
@@ -56,5 +56,15 @@ public class ParkEditorTests
 		o = HostRun.Run("SoloPark", "wait 1\nclick btnMenu\nclick btnEditPark\nclick btnAdd\nshow txQuestion\nshow AddBoard\n", Park(150));
 		Assert.Contains("txQuestion: active=true text=You cannot increase more than this. The number of objects is maximum.", o);
 		Assert.Contains("AddBoard: active=false", o);
+
+		// a piece of material 3: Escape closes the add board (not an undo); after save no redo is left; its copy keeps material 3
+		dir = HostRun.NewDataDir();
+		File.WriteAllText(Path.Combine(dir, "park.json"), "{\"idmg\":2,\"parkInfo\":[{\"a\":0,\"b\":0,\"c\":\"0,0,0\",\"d\":\"0,0,0\",\"e\":\"1,1,1\",\"f\":3,\"g\":-1,\"h\":-1,\"i\":-1}]}");
+		string tap = "mouse down 960 545\nmouse up 960 545\n";
+		o = HostRun.Run("SoloPark", "wait 1\nclick btnMenu\nclick btnEditPark\n" + tap + "click btnCopy\nclick btnAdd\nkey Escape\nshow AddBoard\n" +
+			"click btnUndo\nclick btnReserve\nclick btnOk\n" + tap + "show btnRedo\nclick btnCopy\nclick btnReserve\nclick btnOk\n", dir);
+		Assert.Contains("AddBoard: active=false", o);
+		Assert.Contains("btnRedo: active=false", o);
+		Assert.Contains("\"c\":\"1,0,1\",\"d\":\"0,0,0\",\"e\":\"1,1,1\",\"f\":3,", File.ReadAllText(Path.Combine(dir, "park.json")));
 	}
 }

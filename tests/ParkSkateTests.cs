@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -187,6 +188,45 @@ public class ParkSkateTests
 		for (int i = 0; i < 3; i++)
 			foreach (string s in new[] { " moved", " aims GRIND", " OLLIE", " RAIL" })
 				Assert.Contains(i + s, seen);
+	}
+
+	[Fact]
+	public void BotHeadingAtARunPlateTurnsWithoutAnError()
+	{
+		// Run mode shows the run plates, scene objects with no parent: a bot heading at one turns away.
+		var log = new List<string>();
+		var bot = (Skater)null;
+		InPark(Park("rails"), true, () => {
+			DB.instance.Skaters.First(b => !b.IsAi).skrun.RunStart();
+			bot = DB.instance.Skaters.First(b => b.IsAi);
+			Engine.Out = log.Add;
+			for (int f = 0; f < 50; f++) {
+				bot.transform.position = new UnityEngine.Vector3(26, 0.1f, 20);
+				bot.transform.rotation = UnityEngine.Quaternion.identity;
+				bot.yy = 0;
+				bot.Rigi.velocity = new UnityEngine.Vector3(0, 0, 5);
+				Engine.Step();
+			}
+		});
+		Assert.DoesNotContain(log, l => l.Contains("Exception"));
+		Assert.Contains("TURN", bot.skst.state.ToString());
+	}
+
+	[Fact]
+	public void ParkSavedUnderADecimalCommaCultureKeepsThreeNumbersAVector()
+	{
+		string dir = HostRun.NewDataDir();
+		var was = CultureInfo.CurrentCulture;
+		try {
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			InPark(dir, false, () => { });
+		}
+		finally {
+			CultureInfo.CurrentCulture = was;
+		}
+		var vectors = Regex.Matches(File.ReadAllText(Path.Combine(dir, "park.json")), "\"[cde]\":\"([^\"]*)\"");
+		Assert.NotEmpty(vectors);
+		Assert.All(vectors, m => Assert.Equal(3, m.Groups[1].Value.Split(',').Length));
 	}
 
 	[Fact]

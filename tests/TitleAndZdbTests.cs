@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -78,6 +79,8 @@ public class ZDatabaseRules
 		Assert.Equal(new Vector3(10, 20, 30), ZDatabase.ReadVector3("v3"));
 		Assert.Equal(new Vector4(1, 2, 3, 4.25f), ZDatabase.ReadVector4("v4"));
 		Assert.Equal(new byte[] { 1, 2, 250 }, ZDatabase.ReadBytes("bytes"));
+		ZDatabase.Write(new Dictionary<string, byte[]> { ["bytes2"] = new byte[] { 3, 200 } });
+		Assert.Equal(new byte[] { 3, 200 }, ZDatabase.ReadBytes("bytes2"));
 	}
 
 	[Fact]

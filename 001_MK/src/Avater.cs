@@ -158,9 +158,9 @@ public class Avater : MonoBehaviour
         // swapped here.
         if (!replaceModelTops(getNameModelTops(n, tp)))
         {
-            string s = topsTextureNames[n] + colorNames[innerColor];
+            string s = topsTextureNames[n] + colorNames[n >= 7 ? outerColor : innerColor];
             skedi.GetSkins().Tops.materials[0].mainTexture = Resources.Load<Texture>("Texture/tops/" + s);
-            InnerTexture = n;
+            if (n <= 6) InnerTexture = n;
         }
     }
 

@@ -7,6 +7,7 @@
  * and the prefab id in 4 to 6. FileJson saves the list as JSON.
  */
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.IO;
 using UnityEngine;
@@ -81,6 +82,7 @@ public class JibList : MonoBehaviour
     public void ResetAction()
     {
         actions.Clear();
+        cntUndo = 0;
     }
     public int GetActionCount()
     {
@@ -589,7 +591,8 @@ public class JibList : MonoBehaviour
 
     string vecToStr(Vector3 value)
     {
-        return value.x + "," + value.y + "," + value.z;
+        CultureInfo inv = CultureInfo.InvariantCulture;
+        return value.x.ToString(inv) + "," + value.y.ToString(inv) + "," + value.z.ToString(inv);
     }
 
     /// <summary>
@@ -599,7 +602,8 @@ public class JibList : MonoBehaviour
     public Vector3 strToVec(string str)
     {
         string[] values = str.Split(new[] { ',' });
-        Vector3 vec = new Vector3(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2]));
+        CultureInfo inv = CultureInfo.InvariantCulture;
+        Vector3 vec = new Vector3(float.Parse(values[0], inv), float.Parse(values[1], inv), float.Parse(values[2], inv));
         return vec;
     }
 }

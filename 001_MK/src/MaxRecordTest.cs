@@ -29,8 +29,8 @@ public class MaxRecordTest : MonoBehaviour
 
 	private void Start()
 	{
-		StartCoroutine(AddRecords());
 		watch.Start();
+		StartCoroutine(AddRecords());
 	}
 
 	private void Update()

@@ -289,6 +289,7 @@ public class ParkEditor : MonoBehaviour {
 				Vector3 pos = SelectTransform.position + new Vector3(1f, 0, 1f);
 				Quaternion rot = SelectTransform.rotation;
 				Vector3 sca = SelectTransform.localScale;
+				int[] matIds = jibList.GetMatIdsByTra(SelectTransform);
 				int idp = SelectIdp;
 				SelectEnd();
 
@@ -298,7 +299,7 @@ public class ParkEditor : MonoBehaviour {
 				SelectTransform.rotation = rot;
 				SelectTransform.localScale = sca;
 				if (SelectIdp < 500) {
-					setMatToTra(SelectIdp, SelectTransform,jibList.GetMatIdsByTra(SelectTransform));
+					setMatToTra(SelectIdp, SelectTransform, matIds);
 				}
 				marking();
 				activateTouchSingle(SelectTransform.gameObject, true);

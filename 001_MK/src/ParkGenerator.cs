@@ -112,8 +112,8 @@ public class ParkGenerator : MonoBehaviour
         hasiSideN = new int[8];
         indSKJ = 0;
         allInfoUwa = new List<InfoUwamonoPosition>();
-        sideScaZengo = new float[] { 1f, 1.5f, 2f, 1.5f, 1f, 1f, 1, 1f, 1f };
-        posAddJibCenter = new float[] { 2f, 3f, 4f, 3.75f, 2.5f, 1.5f, 4f, 2f, 4f };
+        sideScaZengo = new float[] { 1f, 1.5f, 2f, 1f, 1f, 1f, 1, 1f, 1f };
+        posAddJibCenter = new float[] { 2f, 3f, 4f, 2.5f, 2.5f, 1.5f, 4f, 2f, 4f };
         editor.SelectTransform = null;
     }
 

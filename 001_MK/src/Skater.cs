@@ -1144,10 +1144,10 @@ public class Skater : MonoBehaviour {
 				yy += spinForceSide * Time.deltaTime;
 				score.SetSpin(spinForceSide * Time.deltaTime);
 				score.SetSpin(spinForceFlip * Time.deltaTime, true);
-				if(spinForceSide > 0f) {
+				if(spinForceSide != 0f) {
 					spinForceSide -= Time.deltaTime * spinForceSide / 2f;
 				}
-				if(spinForceFlip < 0f) {
+				if(spinForceFlip != 0f) {
 					spinForceFlip -= Time.deltaTime * spinForceFlip / 2f;
 				}
 			}

@@ -325,7 +325,7 @@ public class SkaterAI : MonoBehaviour {
         targetType = string.Empty;
         for (int i = 0; i < jibs.Count; i++)
         {
-            if (ptargetJib != targetJib)
+            if (jibs[i] != targetJib)
             {
                 if (jibs[i].name.Substring(0, 3) == "col")
                 {
@@ -754,8 +754,8 @@ public class SkaterAI : MonoBehaviour {
             {
                 if (hitSearch.transform.tag == "Jib" //Rayの当たった対象がレールだった場合
                     || hitSearch.transform.tag == "JibChild" //Rayの当たった対象がレールだった場合
-                    || hitSearch.transform.parent.tag == "Jib" //Rayの当たった対象がレールだった場合
-                    || hitSearch.transform.parent.tag == "JibChild" //Rayの当たった対象がレールだった場合
+                    || hitSearch.transform.parent?.tag == "Jib" //Rayの当たった対象がレールだった場合
+                    || hitSearch.transform.parent?.tag == "JibChild" //Rayの当たった対象がレールだった場合
                     )
                 {
                     preType = targetType;

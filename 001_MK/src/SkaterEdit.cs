@@ -20,8 +20,8 @@ public class SkaterEdit : MonoBehaviour
 	public int numCurrentPerson = 0;
 	public string numCurrentPersonTP = "t0p0";
 
-	private int[] skinColors = { 2, 2, 0, 0, 2 };
-	private int[] eachDecks = new int[5];
+	private int[] skinColors = { 2, 2, 0, 0, 2, 2, 2 };
+	private int[] eachDecks = new int[7];
 
 	public SKINS GetSkins()
 	{

@@ -73,7 +73,7 @@ public class SkaterGrind : MonoBehaviour
 		}
 		else if (newtype == GrindType.PIPE)
 		{
-			var dot = Vector3.Dot(skater.Rigi.velocity, new Vector3(dir.z, 0, dir.x));
+			var dot = Vector3.Dot(skater.Rigi.velocity, new Vector3(dir.z, 0, -dir.x));
 			if (Mathf.Abs(dot) < Mathf.Abs(againstSpeed))
 				return false;
 

@@ -90,6 +90,7 @@ public class UIBattle : MonoBehaviour
         goMessage.SetActive(true);
         txMessage.color = cl;
         txMessage.text = mes;
+        CancelInvoke("removeMes");
         Invoke("removeMes", 3f);
     }
 

@@ -303,6 +303,10 @@ public class UIDialog : MonoBehaviour
                 }
             }
         }
+        else
+        {
+            timeLoading = 0;
+        }
     }
     
     public void PutDialogOk(string str)

@@ -161,15 +161,15 @@ public class UIEditPark : MonoBehaviour {
 		return cameraController.mode == CameraController.ModeCamera.DESIGN;
 	}
 	public void BackAction () {
-		if (btnUndo.gameObject.activeSelf) {
-			toUndo ();
-		}else if (captureBoard.activeSelf) {
+		if (captureBoard.activeSelf) {
 			toCaptureCancel ();
 		}
 		else if (AddBoard.activeSelf) {
 			toAdd ();
 		}else if (TextureBoard.activeSelf) {
 			EndTex ();
+		}else if (btnUndo.gameObject.activeSelf) {
+			toUndo ();
 		}else if (onSelectBoard.activeSelf) {
 			SelectEndUI ();
 		} else {

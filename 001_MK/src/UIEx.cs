@@ -23,7 +23,7 @@ public class UIEx : MonoBehaviour {
     
 
 	// Use this for initialization
-	void Start () {
+	void OnEnable () {
         txEx.text = DB.instance.CurrentEx.ToString() + " EX";
 
 
@@ -59,6 +59,7 @@ public class UIEx : MonoBehaviour {
 
         DB.instance.CurrentEx -= 150;
         DB.instance.FluctStamina(100);
+        txEx.text = DB.instance.CurrentEx.ToString() + " EX";
     }
 
 
@@ -79,6 +80,7 @@ public class UIEx : MonoBehaviour {
 
         DB.instance.CurrentCoin += 100;
         DB.instance.CurrentEx -= 300;
+        txEx.text = DB.instance.CurrentEx.ToString() + " EX";
     }
 
     void toChangeX()
@@ -98,6 +100,7 @@ public class UIEx : MonoBehaviour {
 
         DB.instance.CurrentFreeX += 10;
         DB.instance.CurrentEx -= 300;
+        txEx.text = DB.instance.CurrentEx.ToString() + " EX";
     }
 
 }

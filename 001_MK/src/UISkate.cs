@@ -347,6 +347,7 @@ public class UISkate : MonoBehaviour
         txEx.text = "EX + " + num;
         txExDetail.text = "POINT " + p + "  SCORE " + s;
         goEx.SetActive(true);
+        CancelInvoke("RemoveEx");
         Invoke("RemoveEx", 5);
     }
     public void RemoveEx()

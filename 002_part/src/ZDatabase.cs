@@ -159,7 +159,7 @@ public static class ZDatabase
 		Dictionary<string, string> stringDict = new Dictionary<string, string>();
 		foreach (var fieldName in fields.Keys) {
 			if (!string.IsNullOrEmpty(fieldName))
-				stringDict.Add(fieldName, fields[fieldName].UnityBytesToString());
+				stringDict.Add(fieldName, Convert.ToBase64String(fields[fieldName]));
 			else
 				RemoveField(fieldName);
 		}
