@@ -1013,16 +1013,16 @@ public class ParkGenerator : MonoBehaviour
     private float[] Shuffle(float[] arr)
     {
         int n = arr.Length;
-        float[] array = new float[n];
-        Array.Copy(arr, array, n);
+        float[] shuffled = new float[n];
+        Array.Copy(arr, shuffled, n);
         System.Random rng = new System.Random();
         while (1 < n)
         {
             int k = rng.Next(n--);
-            var temp = array[n];
-            array[n] = array[k];
-            array[k] = temp;
+            var temp = shuffled[n];
+            shuffled[n] = shuffled[k];
+            shuffled[k] = temp;
         }
-        return array;
+        return shuffled;
     }
 }
