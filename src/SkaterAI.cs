@@ -424,7 +424,7 @@ public class SkaterAI : MonoBehaviour {
             float dif = angle - angleFromJibfor;
             angles.Add(
                 new Dictionary<string, float>() { 
-                    { "index", (float)i },
+                    { "index", i },
                     { "angle",  dif},
                     { "distance",  (toJibVec.magnitude)},
                     { "angleIsFront",  (angleFromJibfor)}
@@ -453,29 +453,29 @@ public class SkaterAI : MonoBehaviour {
             }
         }
         angles = cands.OrderBy(h => h["distance"]).ToList();
-        Transform tt = jibs[0];
+        Transform chosenJib = jibs[0];
         for (int i = 0; i < angles.Count; i++)
         {
             if (
                 (angles[i]["distance"] > 5 && angles[i]["angleIsFront"] < 80)
                 || i == angles.Count -1)
             {
-                tt = jibs[(int)angles[i]["index"]];
+                chosenJib = jibs[(int)angles[i]["index"]];
                 break;
             }
         }
-        jibFor = tt.forward;
+        jibFor = chosenJib.forward;
        
 
-            string nameJib = tt.name.Substring(0, 3);
-        if (activeCubeDebug) cubeOrange.position = tt.position;
+            string nameJib = chosenJib.name.Substring(0, 3);
+        if (activeCubeDebug) cubeOrange.position = chosenJib.position;
         if (nameJib == "col")
         {
-            if (tt == targetJib)
+            if (chosenJib == targetJib)
             {
                 flgResetApproach = true;
             }
-            targetJib = tt;
+            targetJib = chosenJib;
             targetJibPosition = targetJib.position;
             targetRh = targetJibPosition.y;
             if (Vector3.Distance(traPos, targetJibPosition + targetJib.forward) < Vector3.Distance(traPos, targetJibPosition - targetJib.forward))
@@ -491,7 +491,7 @@ public class SkaterAI : MonoBehaviour {
         }
         else//エアーの目標
         {
-            targetJib = tt;
+            targetJib = chosenJib;
             if (targetJib.localScale.x > 2)
             {
                 targetJibPosition = targetJib.position + targetJib.right * 0.2f * targetJib.localScale.x;
@@ -504,7 +504,7 @@ public class SkaterAI : MonoBehaviour {
             randPosHoriz = noPos;
             grindEndPos = noPos;
 
-            string nameEachJib = tt.name.Substring(4, 3);
+            string nameEachJib = chosenJib.name.Substring(4, 3);
             float heightLip = 1.5f;
             jfo = 2f;
             if (nameEachJib == "012" || nameEachJib == "013" || nameEachJib == "014")//quarter
@@ -522,7 +522,7 @@ public class SkaterAI : MonoBehaviour {
                 heightLip = 2f;//場所に依存
                 jfo = 1.5f;
             }
-            radius = 5 + (tt.localScale.x - 1);
+            radius = 5 + (chosenJib.localScale.x - 1);
 
             targetLipPos = targetJibPosition + jibFor * jfo * targetJib.localScale.z + Vector3.up * heightLip * targetJib.localScale.y;
 
@@ -1001,8 +1001,7 @@ public class SkaterAI : MonoBehaviour {
 
         targetVec = (traPos) - targetPos;
 
-        Vector3 rot = Quaternion.Euler(0f, -targetJib.rotation.eulerAngles.y, 0f) * targetVec;
-        targetVec = rot;
+        targetVec = Quaternion.Euler(0f, -targetJib.rotation.eulerAngles.y, 0f) * targetVec;
         radian = Mathf.Atan2(targetVec.x,
             targetVec.z) * Mathf.Rad2Deg;
         if (radian > 0)
@@ -1018,9 +1017,8 @@ public class SkaterAI : MonoBehaviour {
         tempToPos = new Vector3(targetPos.x, traPos.y, tan * radius + targetPos.z);
 
         Vector3 tempFrom = (tempToPos - targetPos);
-        Vector3 rot2 = Quaternion.Euler(0f, targetJib.rotation.eulerAngles.y, 0f) * tempFrom;
 
-        tempToPos = rot2 + targetPos;
+        tempToPos = Quaternion.Euler(0f, targetJib.rotation.eulerAngles.y, 0f) * tempFrom + targetPos;
 
         if (activeCubeDebug)
         {
