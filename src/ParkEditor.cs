@@ -122,8 +122,7 @@ public class ParkEditor : MonoBehaviour {
 		System.GC.Collect();
 	}
 	void deployPark(string json) {
-		var list = new JibListForJson();
-		list = JsonUtility.FromJson<JibListForJson>(json);
+		var list = JsonUtility.FromJson<JibListForJson>(json);
 		bool Rejson = false;
 		foreach(var jj in list.parkInfo) {	//jj.aとSelectIdpが同じ
 											//ワープ
@@ -964,15 +963,15 @@ public class ParkEditor : MonoBehaviour {
 		Material mat = transform.Find("ground").GetComponent<MeshRenderer>().sharedMaterial;
 		Material matBack = transform.Find("backfield").GetComponent<MeshRenderer>().sharedMaterial;
 
-		string num = id.ToString();
+		string floorNo = id.ToString();
 		if (id < 10) {
-			num = "0" + num;
+			floorNo = "0" + floorNo;
 		}
-		var tex = matBack.mainTexture = mat.mainTexture = Resources.Load<Texture>("Texture/jib/floor_" + num);
+		matBack.mainTexture = mat.mainTexture = Resources.Load<Texture>("Texture/jib/floor_" + floorNo);
 	}
 	void changeGroundTilling(float s) {
 		Material mat = transform.Find("ground").GetComponent<MeshRenderer>().sharedMaterial;
-		var til = mat.mainTextureScale = new Vector2(s,s);
+		mat.mainTextureScale = new Vector2(s,s);
 	}
 	void toChangeTexEach(int idp, Transform tra, int[] ids) {
 		if(idp < 500) {	//マテリアルを一括
