@@ -63,10 +63,10 @@ public class JibList : MonoBehaviour
     {
         if (cntUndo > 0)
         {
-            int num = actions.Count - cntUndo;
-            if (num >= 0)
+            int firstUndone = actions.Count - cntUndo;
+            if (firstUndone >= 0)
             {
-                actions.RemoveRange(num, cntUndo);
+                actions.RemoveRange(firstUndone, cntUndo);
             }
             else
             {
@@ -398,8 +398,8 @@ public class JibList : MonoBehaviour
         if (id == -1) return null;
         if (JibMats[id].mainTexture == null)
         {
-            string tmpString = JibMats[id].name.Replace("\b", string.Empty);
-            JibMats[id].mainTexture = Resources.Load<Texture>("Texture/jib/" + tmpString);
+            string texName = JibMats[id].name.Replace("\b", string.Empty);
+            JibMats[id].mainTexture = Resources.Load<Texture>("Texture/jib/" + texName);
         }
         return JibMats[id];
     }
@@ -603,8 +603,7 @@ public class JibList : MonoBehaviour
     {
         string[] values = str.Split(new[] { ',' });
         CultureInfo inv = CultureInfo.InvariantCulture;
-        Vector3 vec = new Vector3(float.Parse(values[0], inv), float.Parse(values[1], inv), float.Parse(values[2], inv));
-        return vec;
+        return new Vector3(float.Parse(values[0], inv), float.Parse(values[1], inv), float.Parse(values[2], inv));
     }
 }
 
