@@ -122,7 +122,7 @@ public class UIEditPark : MonoBehaviour {
 			rectEndUI.anchoredPosition = new Vector2 (rectEndUI.anchoredPosition.x + DB.instance.WideMargin, rectEndUI.anchoredPosition.y);
 			rectRedoUI.anchoredPosition = new Vector2 (rectRedoUI.anchoredPosition.x - DB.instance.WideMargin, rectRedoUI.anchoredPosition.y);
 		}
-		float aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 		if (aspect < 1.777f) {
 			float co = 1.777f - aspect;
 			rectBlackR.anchoredPosition = new Vector2 (rectBlackR.anchoredPosition.x*(1+(co/2f)), rectBlackR.anchoredPosition.y);
@@ -399,9 +399,9 @@ public class UIEditPark : MonoBehaviour {
         UnlockPan.SetActive(false);
 		#if UNITY_ANDROID && !UNITY_EDITOR
 		using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
-		using (AndroidJavaObject obj = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+		using (AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity"))
 		{
-			obj.Call ("UnlockVideo");
+			activity.Call ("UnlockVideo");
 		}
 		#endif
 	}
