@@ -10,7 +10,7 @@ public class TrickDB {
 	// With fewer active air tricks than this, each missing one takes 10 % off every active air trick.
 	const int ActiveAirFree = 6;
 	// Limited tricks start here; the gacha draws only from the ids before it.
-	const int IdLimited = 123;
+	public const int IdLimited = 123;
 
 	// Rows: id, star, type, score, name (the name is also the animation state). The non-grind tricks
 	// before 123 go from star 5 down to 1, the grinds follow them, and 123 and up are the limited ones.
@@ -228,8 +228,8 @@ public class TrickDB {
 		return n;
 	}
 
-	// Keeps one active air trick: the first owned one. Giving back a rental (job 20) takes away a rented
-	// trick that job 14 may have left as the only active one.
+	// Keeps one active air trick: the first owned one. Giving back a rental takes away a rented
+	// trick that may have been left as the only active one.
 	void ensureActiveAir() {
 		if(countActiveAir() > 0) {
 			return;
