@@ -150,13 +150,13 @@ public class UIEditTrick : MonoBehaviour
                     GameObject tb;
                     if (ti.Type != TrickInfo.TrickType.GRIND)
                     {
-                        tb = Instantiate(tricBarPrefab, goListContentAir.transform) as GameObject;
+                        tb = Instantiate(tricBarPrefab, goListContentAir.transform);
                         var tbrt = tb.GetComponent<RectTransform>();
                         tbrt.anchoredPosition -= new Vector2(0, 120 * cntAir);//生成位置らしい
                     }
                     else
                     {
-                        tb = Instantiate(tricBarPrefab, goListContentGrind.transform) as GameObject;
+                        tb = Instantiate(tricBarPrefab, goListContentGrind.transform);
                         var tbrt = tb.GetComponent<RectTransform>();
                         tbrt.anchoredPosition -= new Vector2(0, 120 * cntGrind);//生成位置らしい
                     }
@@ -226,18 +226,18 @@ public class UIEditTrick : MonoBehaviour
 
     public void AdjustScoreByActCnt()
     {
-        var all = DB.instance.dbTrick.GetMinusNum();
+        var minusNum = DB.instance.dbTrick.GetMinusNum();
 
-        if(all >= 0)
+        if(minusNum >= 0)
         {
             if (listUtbAir.Count <= 6)
             {
-                goExplain.SetActive(all > 0);
+                goExplain.SetActive(minusNum > 0);
             }
 
             foreach (var n in listUtbAir)
             {
-                n.SetMinus(all);
+                n.SetMinus(minusNum);
             }
         }
 
@@ -273,7 +273,7 @@ public class UIEditTrick : MonoBehaviour
         int rarity = 6;
 
         foreach(TrickInfo ti in DB.instance.dbTrick.TrickInfoes){
-            if (ti.ID == 123) break;//限定トリックは一旦落とす
+            if (ti.ID == TrickDB.IdLimited) break;//限定トリックは一旦落とす
 
             if (ti.Type != TrickInfo.TrickType.GRIND)
             {
