@@ -254,10 +254,10 @@ public class UIDialog : MonoBehaviour
         }
     }
     
-     void toIAP(int num)
+     void toIAP(int amount)
     {
 
-        print(num);
+        print(amount);
 
         if (ActEndX != null)
         {
@@ -267,9 +267,9 @@ public class UIDialog : MonoBehaviour
                 ActEndX = null;
             };
         }
-        if (num <= 100)
+        if (amount <= 100)
         {
-            DB.instance.CurrentChargedX += num;
+            DB.instance.CurrentChargedX += amount;
             uiController.uiHeader.ResetHeaderInfo();
         }
     }
