@@ -298,7 +298,7 @@ public class UISkate : MonoBehaviour
 
     public void PutScore(bool isSmoots, float bonus, float score)
     {
-        if (skater.grind.grindType != 0)
+        if (skater.grind.grindType != SkaterGrind.GrindType.NONE)
         {
             return;
         }
@@ -342,9 +342,9 @@ public class UISkate : MonoBehaviour
         goSmooth.SetActive(false);
     }
 
-    public void PutAddEx(int num, int p, int s)
+    public void PutAddEx(int ex, int p, int s)
     {
-        txEx.text = "EX + " + num;
+        txEx.text = "EX + " + ex;
         txExDetail.text = "POINT " + p + "  SCORE " + s;
         goEx.SetActive(true);
         CancelInvoke("RemoveEx");
