@@ -60,12 +60,12 @@ public class UIHeader : MonoBehaviour
             var xt = goX.GetComponent<RectTransform>();
             xt.anchoredPosition = new Vector2(xt.anchoredPosition.x - wideMargin / 2f, xt.anchoredPosition.y);
 
-            var rt8 = inputName.gameObject.GetComponent<RectTransform>();
-            rt8.anchoredPosition = new Vector2(rt8.anchoredPosition.x + wideMargin / 2f, rt8.anchoredPosition.y);
-            var rt9 = txName.gameObject.GetComponent<RectTransform>();
-            rt9.anchoredPosition = new Vector2(rt9.anchoredPosition.x + wideMargin / 2f, rt9.anchoredPosition.y);
-            var rt10 = btnName.gameObject.GetComponent<RectTransform>();
-            rt10.anchoredPosition = new Vector2(rt10.anchoredPosition.x + wideMargin / 2f, rt10.anchoredPosition.y);
+            var rtInputName = inputName.gameObject.GetComponent<RectTransform>();
+            rtInputName.anchoredPosition = new Vector2(rtInputName.anchoredPosition.x + wideMargin / 2f, rtInputName.anchoredPosition.y);
+            var rtTxName = txName.gameObject.GetComponent<RectTransform>();
+            rtTxName.anchoredPosition = new Vector2(rtTxName.anchoredPosition.x + wideMargin / 2f, rtTxName.anchoredPosition.y);
+            var rtBtnName = btnName.gameObject.GetComponent<RectTransform>();
+            rtBtnName.anchoredPosition = new Vector2(rtBtnName.anchoredPosition.x + wideMargin / 2f, rtBtnName.anchoredPosition.y);
         }
     }
 
