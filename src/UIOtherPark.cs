@@ -86,7 +86,7 @@ public class UIOtherPark : MonoBehaviour
 
     public bool IsActive() { return goOther.activeSelf; }
 
-    public void MakeList(GameObject goList, List<Image> listImg, int num)
+    public void MakeList(GameObject goList, List<Image> listImg, int count)
     {
         var rList = goList.GetComponent<RectTransform>();
         rList.sizeDelta = new Vector2(rList.sizeDelta.x, 300);
@@ -99,14 +99,14 @@ public class UIOtherPark : MonoBehaviour
 
         var sizeY = rList.sizeDelta.y;
 
-        for (int i = 0; i < num; i++)    
+        for (int i = 0; i < count; i++)    
         {
             var go = Instantiate(pfbThm, goList.transform);
 
             listImg.Add(go.GetComponent<Image>());
 
             var rectImg = go.GetComponent<RectTransform>();
-            int vs = (num - 4) / 4;
+            int vs = (count - 4) / 4;
             int yp = i / 4;
             int xp = i % 4;
             rectImg.anchoredPosition -= new Vector2(300 * -xp, 300 * (yp - vs / 2f));
