@@ -4,7 +4,7 @@ using System.IO;
 
 public class JibDB {
 	const string KeyStock = "dbJibStock";
-	const int Unlimited = 999;
+	public const int Unlimited = 999;
 
 	// Rows: prefab id, coin cost, stock (999 = unlimited), size in m. Ids under 500 are objects, 500 and up sections.
 	static readonly JibStockInfo[] table = {

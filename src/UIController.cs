@@ -211,7 +211,7 @@ public class UIController : MonoBehaviour
 
     void wideResolutionSupport()
     {
-        DB.instance.IsWide = ((float)Screen.width / (float)Screen.height >= 2.0f);
+        DB.instance.IsWide = ((float)Screen.width / Screen.height >= 2.0f);
         if (DB.instance.IsWide)
         {
             DB.instance.WideMargin = 100;

@@ -364,10 +364,10 @@ public class UIEditPark : MonoBehaviour {
 			idAdd = int.Parse(imgAddPopThm.sprite.name.Substring(3, 3));
 			JibStockInfo info = DB.instance.dbJib.GetStockInfo(idAdd);
 			txAddPopCoinNum.text = info.Cost.ToString();
-			if (info.Remain > 0 || info.Stock == 999) {
+			if (info.Remain > 0 || info.Stock == JibDB.Unlimited) {
 				txAddPopCoinNum.text = "0";
 			}
-			if (info.Stock < 999){
+			if (info.Stock < JibDB.Unlimited){
 				goAddPopCoinThm.SetActive((info.Remain <= 0));
 				txAddPopCoinNum.gameObject.SetActive((info.Remain <= 0));
 			}else{
@@ -385,10 +385,10 @@ public class UIEditPark : MonoBehaviour {
 		idAdd = int.Parse(imgAddPopThm.sprite.name.Substring(3, 3));
 		JibStockInfo info = DB.instance.dbJib.GetStockInfo(idAdd);
 		txAddPopCoinNum.text = info.Cost.ToString();
-		if (info.Remain > 0 || info.Stock == 999) {
+		if (info.Remain > 0 || info.Stock == JibDB.Unlimited) {
 			txAddPopCoinNum.text = "0";
 		}
-		if (info.Stock < 999){
+		if (info.Stock < JibDB.Unlimited){
 			goAddPopCoinThm.SetActive((info.Remain <= 0));
 			txAddPopCoinNum.gameObject.SetActive((info.Remain <= 0));
 		}else{

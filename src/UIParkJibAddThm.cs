@@ -37,7 +37,7 @@ public class UIParkJibAddThm : MonoBehaviour
         {
             txHaveNum.gameObject.SetActive(true);
             goCoin.SetActive(false);
-            if (numMax == 999)
+            if (numMax == JibDB.Unlimited)
             {
                 txHaveNum.text = numSize.ToString() + " m";
                 txHaveNum.color = Color.gray;

@@ -3,8 +3,6 @@ using UnityEngine.UI;
 
 public class UIRank : MonoBehaviour
 {
-    public UIRank() { }
-
     void Start()
     {
     }
